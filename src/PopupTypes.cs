@@ -25,7 +25,11 @@ public enum PopupTypes
     LOADING_WHEEL,
     ACHIEVMENTS,
     G_PLUS,
-    FAIL
+    FAIL,
+    COMPLETE,
+    COMPLETE_GAME,
+    FIREFLY,
+    WIN
 };
 
 public enum EnumSounds
@@ -50,5 +54,8 @@ public enum FailPopupTypes
     PAY,
     BUY,
     INET,
-    SERV
+    SERV,
+    FB,
+    TWITTER,
+    G_P
 }

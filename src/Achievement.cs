@@ -1,0 +1,19 @@
+/// <summary>
+/// A per-object achievement step, reported once per object.
+/// </summary>
+public class Achievement
+{
+    private string _achId;
+    private string _objectId;
+
+    public Achievement(string achId, string objectId)
+    {
+        _achId = achId;
+        _objectId = objectId;
+    }
+
+    public void ReportToAchievementManager()
+    {
+        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+    }
+}

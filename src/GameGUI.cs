@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// The level's HUD.
+/// </summary>
+public class GameGUI : SingleScript<GameGUI>
+{
+}

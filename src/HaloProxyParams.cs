@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class HaloProxyParams
+{
+    public float fullSize;
+}

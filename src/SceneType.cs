@@ -1,0 +1,7 @@
+public enum SceneType
+{
+    NONE,
+    MENU,
+    LEVEL,
+    OPENING
+}

@@ -1,0 +1,7 @@
+public enum UVMoveDirection
+{
+    UP,
+    DOWN,
+    LEFT,
+    RIGHT
+}
