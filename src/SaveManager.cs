@@ -237,7 +237,8 @@ public static class SaveManager {
     }
 
     public static bool GetSoundSettings(SoundType soundType) {
-        return PrefsGetBool(soundKey + soundType);
+        // Never saved means on, as on a fresh install.
+        return !PlayerPrefs.HasKey(soundKey + soundType) || PrefsGetBool(soundKey + soundType);
     }
 
     // return date like DateTime.Now
