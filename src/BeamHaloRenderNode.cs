@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// A halo ribbon along a polyline.
+/// A halo ribbon of the given width along a polyline, at height 0.
 /// </summary>
 public class BeamHaloRenderNode : SplineRenderNode
 {
     public BeamHaloRenderNode(Vector3[] shape, float width)
-        : base(RenderType.OTHER, null, width, 1f)
+        : base(RenderType.OTHER, Resources.Load("Materials/BeamHalo") as Material, width, 1f)
     {
-        throw new System.NotImplementedException("Render helpers: spline, halo and plane meshes, batching, texture scrolling and the tween");
+        SetShape(shape);
     }
 }

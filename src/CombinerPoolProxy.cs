@@ -5,13 +5,18 @@ using UnityEngine;
 /// </summary>
 public class CombinerPoolProxy : MonoBehaviour
 {
+    private MeshFilter _filter;
+
     public MeshFilter Filter
     {
-        get { throw new System.NotImplementedException("Render helpers: spline, halo and plane meshes, batching, texture scrolling and the tween"); }
+        get { return _filter; }
     }
 
+    /// <summary>
+    /// The renderer is found again with GetComponent, so only the filter is kept.
+    /// </summary>
     public void Init(MeshRenderer renderer, MeshFilter filter)
     {
-        throw new System.NotImplementedException("Render helpers: spline, halo and plane meshes, batching, texture scrolling and the tween");
+        _filter = filter;
     }
 }

@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// A mesh built in code on a render object of its own. SetShape sizes the buffers from the shape
-/// and the per-element counts, then CalculateVertsIndsUvs fills them and the mesh is updated.
+/// A mesh built in code on a render object of its own, placed at the given height. SetShape sizes
+/// the buffers from the shape and the per-element counts, then CalculateVertsIndsUvs fills them and
+/// the mesh is updated.
 /// </summary>
 public abstract class RenderNode
 {
@@ -28,20 +29,45 @@ public abstract class RenderNode
     protected int _baseTrianglesCount;
     protected GameObject _rendGameObject;
 
+    private Mesh _mesh = new Mesh();
+
     protected RenderNode(RenderType renderType, Material material, float height)
     {
-        throw new System.NotImplementedException("Render helpers: spline, halo and plane meshes, batching, texture scrolling and the tween");
+        _rendGameObject = new GameObject("RenderNode " + renderType);
+        _rendGameObject.transform.position = new Vector3(0, height, 0);
+        _rendGameObject.AddComponent<MeshFilter>().mesh = _mesh;
+        _rendGameObject.AddComponent<MeshRenderer>().sharedMaterial = material;
     }
 
     public abstract void CalculateVertsIndsUvs();
 
+    /// <summary>
+    /// The buffers are made anew only when the shape's length or the end caps change.
+    /// </summary>
     public void SetShape(Vector3[] shape)
     {
-        throw new System.NotImplementedException("Render helpers: spline, halo and plane meshes, batching, texture scrolling and the tween");
+        if (_vertexes == null || _gagSwitched || shape.Length != _shapeLen)
+        {
+            _baseVertexCount = (shape.Length - 1) * _singleElemVertCount;
+            _baseTrianglesCount = (shape.Length - 1) * _singleElemTrianglesCount * 3;
+            _vertexes = new Vector3[_baseVertexCount + _additionalVertsCount];
+            _uvs = new Vector2[_vertexes.Length];
+            _indexes = new int[_baseTrianglesCount + _additionalTrisCount * 3];
+            _gagSwitched = false;
+        }
+
+        _shape = shape;
+        _shapeLen = shape.Length;
+        CalculateVertsIndsUvs();
+
+        _mesh.Clear();
+        _mesh.vertices = _vertexes;
+        _mesh.uv = _uvs;
+        _mesh.triangles = _indexes;
     }
 
     public void SetVisible(bool visible)
     {
-        throw new System.NotImplementedException("Render helpers: spline, halo and plane meshes, batching, texture scrolling and the tween");
+        _rendGameObject.SetActive(visible);
     }
 }

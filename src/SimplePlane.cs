@@ -81,7 +81,7 @@ public class SimplePlane : MonoBehaviour {
 		};
 
 		// Two triangles 0-1-2 and 0-2-3 wound clockwise, so the face is visible from the side
-		// opposite its normal.
+		// its normal points to.
 		int[] tris = new int[]{0,1,2,0,2,3};
 
 
