@@ -14,6 +14,6 @@ public class Achievement
 
     public void ReportToAchievementManager()
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        SingleScript<AchManager>.instance.UpdateAchievement(_achId, _objectId);
     }
 }

@@ -1,27 +1,39 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the clips of the legacy Animation on its object.
+/// Plays the clips of the legacy Animation on its object, forward or reversed. A clip played again
+/// runs on from where it is, so a reversed activation winds back from the point it had reached.
 /// </summary>
 public class AnimationProxy : CustomBehaviour
 {
     public bool isPlaying
     {
-        get { throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level"); }
+        get { return GetComponent<Animation>().isPlaying; }
     }
 
-    public void playClip(string clip, AnimPlayMode mode = AnimPlayMode.FORWARD, float startTime = 0f)
+    public void playClip(string clip, AnimPlayMode mode = AnimPlayMode.FORWARD)
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        playClip(clip, 1f, mode);
+    }
+
+    /// <summary>
+    /// Starts the clip at startTime, in seconds.
+    /// </summary>
+    public void playClip(string clip, AnimPlayMode mode, float startTime)
+    {
+        GetComponent<Animation>()[clip].time = startTime;
+        playClip(clip, 1f, mode);
     }
 
     public void playClip(string clip, float speed, AnimPlayMode mode)
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        Animation anim = GetComponent<Animation>();
+        anim[clip].speed = mode == AnimPlayMode.REVERSE ? -speed : speed;
+        anim.Play(clip);
     }
 
     public void stopPlaying()
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        GetComponent<Animation>().Stop();
     }
 }

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Level object that beams hit. A beam is added to _recievedBeams before StartBeam and removed
-/// before ReleaseBeam.
+/// before ReleaseBeam; the first beam that comes starts the activation, the last one that leaves
+/// breaks it.
 /// </summary>
 public abstract class BeamReciever : LevelObject, IControlable
 {
@@ -16,20 +17,20 @@ public abstract class BeamReciever : LevelObject, IControlable
 
     public virtual float shieldSize
     {
-        get { throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level"); }
+        get { return 80f; }
     }
 
     public virtual Vector3 shieldOffset
     {
-        get { throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level"); }
+        get { return Vector3.zero; }
     }
 
     /// <summary>
-    /// True when enough beams reach the object.
+    /// True when a beam reaches the object and it has been activated, so it may pass beams on.
     /// </summary>
     protected bool isBeamAmountSatisfactory
     {
-        get { throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level"); }
+        get { return _recievedBeams.Count > 0 && _objectState != LevelObjectState.INACTIVE; }
     }
 
     /// <summary>
@@ -47,8 +48,39 @@ public abstract class BeamReciever : LevelObject, IControlable
     /// </summary>
     public virtual void ReleaseBeam(BeamObject beam) { }
 
+    internal void AddBeam(BeamObject beam)
+    {
+        _recievedBeams.Add(beam);
+        if (_recievedBeams.Count == 1) StartActivation(true);
+        StartBeam(beam);
+    }
+
+    internal void RemoveBeam(BeamObject beam)
+    {
+        _recievedBeams.Remove(beam);
+        ReleaseBeam(beam);
+        if (_recievedBeams.Count == 0) StartActivation(false);
+    }
+
+    /// <summary>
+    /// The base makes one of dependColor over the object when needShield is left on.
+    /// </summary>
+    internal override void ConstructShield()
+    {
+        if (needShield) CreateShield(dependColor, transform.position + shieldOffset, shieldSize);
+    }
+
+    /// <summary>
+    /// A switched-on shield of the given colour, parented to this object.
+    /// </summary>
     protected void CreateShield(BeamColor colour, Vector3 position, float size)
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        GameObject so = Instantiate(Resources.Load("Prefabs/BeamShield"), position, Quaternion.identity) as GameObject;
+        so.layer = LayerMask.NameToLayer("FuckingPrismCollider");
+        so.transform.parent = transform;
+        so.GetComponent<Renderer>().material.color = ValuesConverter.GetColour(colour);
+        BeamShield shield = so.GetComponent<BeamShield>();
+        shield.SetShield(size);
+        shield.ActivateShield(true);
     }
 }

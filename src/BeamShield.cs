@@ -1,17 +1,18 @@
 using UnityEngine;
 
 /// <summary>
-/// Blocker on the layer "FuckingPrismCollider" around an object that re-emits a beam.
+/// Blocker on the layer "FuckingPrismCollider" around an object that re-emits a beam; only beams
+/// whose mask was switched to the shield see it.
 /// </summary>
 public class BeamShield : CustomBehaviour
 {
     public void SetShield(float size)
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        transform.localScale = Vector3.one * size;
     }
 
     public void ActivateShield(bool active)
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        gameObject.SetActive(active);
     }
 }

@@ -16,8 +16,11 @@ public abstract class ButtonTarget : LevelObject
 
     public virtual void GlowUp() { }
 
+    /// <summary>
+    /// Only a FIXABLE button fixes its target; the others follow the beam.
+    /// </summary>
     public void SetType(ActionType actionType)
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        _isUnfixable = actionType != ActionType.FIXABLE;
     }
 }

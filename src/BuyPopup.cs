@@ -57,6 +57,7 @@ public class BuyPopup : PopupBase
     }
     void PurchaseDone_Handler(string obj)
     {
+        UnsubscribePurchaseEvents();
     }
 
     void PurchaseNotDone_Handler()

@@ -110,7 +110,7 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld> {
                 // The current level moves to the first level of the next world only when the world
                 // just left is full.
                 if(PlayerProfile.isCurrentWorldFull) {
-				    PlayerProfile.instance.SetCurrentLevel(curWNum + 1, 0);
+				    PlayerProfile.instance.SetCurrentLevel(curWNum, 0);
 				}
 				// Assumes the current world has a previous one, which holds since MoveToWorld has
 				// just advanced the index.

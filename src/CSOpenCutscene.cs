@@ -1,17 +1,37 @@
-using System;
+using System.Collections;
 using UnityEngine;
 
 /// <summary>
-/// The opening scene's cutscene.
+/// The opening scene's cutscene: the scene opens on the main menu; Play runs the camera's flight,
+/// and when it has run the menu scene loads with the level selection shown.
 /// </summary>
 public class CSOpenCutscene : SingleScript<CSOpenCutscene>
 {
     public GameObject cam;
 
-    public bool isFinished { get { throw new NotImplementedException("The start, scene loading, input and the world and level menu, with the example that starts the game"); } }
+    bool _isFinished;
+
+    public bool isFinished { get { return _isFinished; } }
+
+    void Awake()
+    {
+        InitialiseInstance();
+        NonScriptableSingleton<PopupManager>.instance.ShowPopup(PopupTypes.MAIN_MENU, false);
+    }
 
     public void StartCS()
     {
-        throw new NotImplementedException("The start, scene loading, input and the world and level menu, with the example that starts the game");
+        StartCoroutine(Play());
+    }
+
+    IEnumerator Play()
+    {
+        Animation flight = cam.GetComponent<Animation>();
+        flight.Play();
+        while (flight.isPlaying)
+            yield return null;
+        _isFinished = true;
+        MainMenuManager.EnableMainMenuOnLoad(false);
+        SceneLoader.LoadScene(SceneType.MENU);
     }
 }

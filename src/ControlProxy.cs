@@ -20,9 +20,15 @@ public class ControlProxy : CustomBehaviour
     public event Action ControlAvalaible_Event;
     public event Action<iPhoneTouch> TouchMoved_Event;
 
+    [SerializeField]
+    private ControlType _controlCaps = ControlType.STATIC;
+
+    /// <summary>
+    /// How the player may control the object.
+    /// </summary>
     public ControlType controlCaps
     {
-        get { throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level"); }
+        get { return _controlCaps; }
     }
 
     /// <summary>
@@ -36,17 +42,14 @@ public class ControlProxy : CustomBehaviour
     /// <summary>
     /// True while the player drags or rotates this object.
     /// </summary>
-    public bool isControlActive
-    {
-        get { throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level"); }
-    }
+    public bool isControlActive { get; private set; }
 
     /// <summary>
     /// Enables player control once the object is activated.
     /// </summary>
     public void activateByParent()
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        if (ControlAvalaible_Event != null) ControlAvalaible_Event();
     }
 
     public void AllowMove(bool allow)

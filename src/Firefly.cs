@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -6,8 +5,16 @@ using UnityEngine;
 /// </summary>
 public class Firefly : MonoBehaviour
 {
+    void Awake()
+    {
+        FireflyManager.firefly = this;
+    }
+
+    /// <summary>
+    /// Takes the firefly out of the level once it is over.
+    /// </summary>
     public void Disable()
     {
-        throw new NotImplementedException("Shop and energy, achievements and Google Play, analytics, notifications and the main menu popup");
+        gameObject.SetActive(false);
     }
 }

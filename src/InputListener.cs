@@ -6,4 +6,9 @@ using UnityEngine;
 public class InputListener : CustomBehaviour
 {
     protected virtual void onTouchBegan(iPhoneTouch t, RaycastHit hitInfo, bool isReallyTouched = true) { }
+
+    internal void TouchBegan(iPhoneTouch t, RaycastHit hitInfo)
+    {
+        onTouchBegan(t, hitInfo);
+    }
 }

@@ -12,11 +12,23 @@ public class LevelDummyHolder : SingleScript<LevelDummyHolder>
 
     public event Action NewBeam_Event;
 
+    private bool _isNewBeam;
+
     /// <summary>
-    /// Raises NewBeam_Event so that every beam is traced again.
+    /// Asks for NewBeam_Event, so that every beam is traced again. It is raised once at the end of
+    /// the frame however often it was asked for, and never inside a trace that asks for it.
     /// </summary>
     public void GenerateNewBeamEvent()
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        _isNewBeam = true;
+    }
+
+    private void LateUpdate()
+    {
+        if (_isNewBeam)
+        {
+            _isNewBeam = false;
+            if (NewBeam_Event != null) NewBeam_Event();
+        }
     }
 }

@@ -3,6 +3,8 @@ using UnityEngine;
 /// <summary>
 /// Base of every level object: construction hooks, the activation flow and the proxies it owns.
 /// Every hook is virtual with an empty default body, because subclasses override only some.
+/// Awake builds the object (PreConstructObject, shield and proxies, PostConstructObject); Start,
+/// which runs once every object of the level has awoken, calls LateConstructObject.
 /// </summary>
 public abstract class LevelObject : CustomBehaviour
 {
@@ -13,6 +15,16 @@ public abstract class LevelObject : CustomBehaviour
     /// May be null: not every object is controllable.
     /// </summary>
     protected ControlProxy _controlProxy;
+    /// <summary>
+    /// When set, the object's meshes tagged BatchItem go to SuperOptimizer through _renderProxy.
+    /// </summary>
+    public bool useBatching;
+
+    private string _guid;
+    /// <summary>
+    /// True from the start of an activation until it is broken.
+    /// </summary>
+    private bool _isLit;
 
     public abstract LevelObjectTypes objectType { get; }
 
@@ -22,20 +34,39 @@ public abstract class LevelObject : CustomBehaviour
     }
 
     /// <summary>
-    /// Per-object identifier, e.g. for per-object achievement keys.
+    /// Per-object identifier, the same on every launch: the level, the object's name and its
+    /// starting position.
     /// </summary>
     public string GUID
     {
-        get { throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level"); }
+        get { return _guid; }
     }
 
-    /// <summary>
-    /// True when _renderProxy is a RenderProxy registered with SuperOptimizer.
-    /// </summary>
-    protected bool useBatching
+    private void Awake()
     {
-        get { throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level"); }
+        _guid = ValuesConverter.LevelName(PlayerProfile.currentLevel) + "_" + name + transform.position;
+        PreConstructObject();
+        ConstructShield();
+        _haloProxy = GetComponent<HaloProxy>() ?? gameObject.AddComponent<HaloProxy>();
+        _controlProxy = GetComponent<ControlProxy>();
+        if (useBatching) _renderProxy = gameObject.AddComponent<RenderProxy>();
+        // Gestalts follow their own halo (ConstructionObject subscribes the handlers itself).
+        if (!(this is IGestalt)) _haloProxy.Activate_Event += ActivateHandler;
+        if (_controlProxy != null) _controlProxy.DeactivateControl_Event += DeactivateControlHandler;
+        PostConstructObject();
     }
+
+    private void Start()
+    {
+        LateConstructObject();
+    }
+
+    private void OnDestroy()
+    {
+        ClearOnDestroy();
+    }
+
+    internal virtual void ConstructShield() { }
 
     /// <summary>
     /// Runs first, before the base reads its settings.
@@ -60,7 +91,7 @@ public abstract class LevelObject : CustomBehaviour
     protected virtual void OnStartActivation() { }
 
     /// <summary>
-    /// Activation was interrupted.
+    /// Activation was broken: it had not completed, or the object was lit and its beams left.
     /// </summary>
     protected virtual void OnBreakActivation() { }
 
@@ -76,33 +107,68 @@ public abstract class LevelObject : CustomBehaviour
 
     public virtual void OnLevelCompleteCallback() { }
 
+    /// <summary>
+    /// true starts the activation: the halo grows, and the activation completes when it is full.
+    /// false breaks it: the halo fades. A repeated call does nothing.
+    /// </summary>
     public void StartActivation(bool state)
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        if (state == _isLit) return;
+        _isLit = state;
+        if (state)
+        {
+            OnStartActivation();
+            _haloProxy.GlowUp();
+        }
+        else
+        {
+            OnBreakActivation();
+            _haloProxy.GlowDown();
+        }
     }
 
+    /// <summary>
+    /// Completes the activation: the first one makes the object ACTIVATED. The beams are traced
+    /// again, so that the object can pass them on.
+    /// </summary>
     protected void ActivationCompleteEventWrapper()
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        bool isFirst = _objectState == LevelObjectState.INACTIVE;
+        _objectState = LevelObjectState.ACTIVATED;
+        if (isFirst) OnActivateFirst();
+        OnActivate();
+        SingleScript<LevelDummyHolder>.instance.GenerateNewBeamEvent();
     }
 
+    /// <summary>
+    /// The glow has faded: the object goes back to the batcher.
+    /// </summary>
     protected void DeactivationCompleteEventWrapper()
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        if (useBatching) _renderProxy.PushToBatcher();
     }
 
+    /// <summary>
+    /// The halo is full: a running activation completes.
+    /// </summary>
     protected void ActivateHandler()
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        if (_isLit) ActivationCompleteEventWrapper();
     }
 
+    /// <summary>
+    /// The halo has faded: a broken activation is over.
+    /// </summary>
     protected void DeactivateHandler()
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        if (!_isLit) DeactivationCompleteEventWrapper();
     }
 
+    /// <summary>
+    /// The player let the object go: it goes back to the batcher.
+    /// </summary>
     protected void DeactivateControlHandler(ControlType controlType)
     {
-        throw new System.NotImplementedException("Level core: beams, level objects' base, the level flow and the bud that ends a level");
+        if (useBatching) _renderProxy.PushToBatcher();
     }
 }

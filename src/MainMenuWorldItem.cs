@@ -170,7 +170,8 @@ public class MainMenuWorldItem : CustomBehaviour
         // Hiding the level markers here also hides their stars and flies, which are their
         // children.
         qHelper.enabledPreset.gameObject.SetActive(val);
-        mainSun.SetActive(val);
+        // The sun comes back only where ConfigureWorld shows it.
+        mainSun.SetActive(val && PlayerProfile.IsWorldFull(number) && CSCompleteWorld.worldCompleted == OpenWorld.NONE);
         for(Int32 i=0;i<GameConstants.LEVELS_COUNT_ON_WORLD;i++)
         {
             _levelItems[i].gameObject.SetActive(val);

@@ -29,7 +29,9 @@ public enum PopupTypes
     COMPLETE,
     COMPLETE_GAME,
     FIREFLY,
-    WIN
+    WIN,
+    LANGUAGE,
+    EXIT
 };
 
 public enum EnumSounds

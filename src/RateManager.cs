@@ -1,9 +1,10 @@
-using System;
-
+/// <summary>
+/// Counts the player's returns from a level to the menu, kept through SaveManager.
+/// </summary>
 public class RateManager : NonScriptableSingleton<RateManager>
 {
     public void IncreaseTransitionCounter()
     {
-        throw new NotImplementedException("Player profile, saves, languages, sound and the settings, language, credits, highscores and exit popups");
+        SaveManager.SaveTransitionCount(SaveManager.GetTransitionCount() + 1);
     }
 }

@@ -1,15 +1,27 @@
-using System;
 using UnityEngine;
 
+/// <summary>
+/// Switches a world's lightmapped look, its "Dark" and "Light" presets, for the world-completion
+/// sequence: dark until the sun is born, then lit.
+/// </summary>
 public class ResourcesManager : SingleScript<ResourcesManager>
 {
+    Transform _preset;
+
     public void SetCSLightmap(int world)
     {
-        throw new NotImplementedException("The start, scene loading, input and the world and level menu, with the example that starts the game");
+        _preset = SingleScript<MainMenuManager>.instance[world].qHelper.enabledPreset;
+        SetLit(false);
     }
 
     public void UpdateLigthmap()
     {
-        throw new NotImplementedException("The start, scene loading, input and the world and level menu, with the example that starts the game");
+        SetLit(true);
+    }
+
+    void SetLit(bool lit)
+    {
+        _preset.Find("Dark").gameObject.SetActive(!lit);
+        _preset.Find("Light").gameObject.SetActive(lit);
     }
 }

@@ -62,6 +62,9 @@ public static class SaveManager {
         var freeEnergy = FreeEnergyAvailable();
         var fireflyAvailable = IsFireflyAvailable();
         var systemLanguage = NeedSetSystemlanguage();
+        var unlocked = GetUnlockStatus();
+        var sound = GetSoundSettings(SoundType.SOUNDS);
+        var music = GetSoundSettings(SoundType.MUSIC);
 
         // Each world is assumed to hold exactly 25 levels; PlayerProfile.instance must be
         // indexable that far.
@@ -111,6 +114,8 @@ public static class SaveManager {
             SaveAlreadyLaterPressed();
         if(fireflyAvailable)
             SaveFireflyAvailable();
+        if(unlocked)
+            SaveUnlockStatus();
 
         SaveTransitionCount(transitionCount);
 
@@ -133,6 +138,8 @@ public static class SaveManager {
         }
 
         SaveQuality(quality);
+        SaveSoundSettings(sound, SoundType.SOUNDS);
+        SaveSoundSettings(music, SoundType.MUSIC);
 
         foreach (var item in andPurchases){ 
             SaveAndroidPurchItm(item.Key, item.Value);

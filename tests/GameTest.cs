@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
@@ -22,7 +23,7 @@ public abstract class GameTest
                 if (!f.IsLiteral && !f.IsInitOnly)
                     f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
             if (t.TypeInitializer != null)
-                t.TypeInitializer.Invoke(null, null);
+                RunTypeInitializer(t.TypeInitializer);
         }
     }
 
@@ -35,6 +36,19 @@ public abstract class GameTest
                     if (!b.ContainsGenericParameters)
                         types.Add(b);
         return types;
+    }
+
+    /// <summary>
+    /// Runs the static initializer again: ConstructorInfo.Invoke no longer does once the type is
+    /// initialized, so the call goes through IL.
+    /// </summary>
+    static void RunTypeInitializer(ConstructorInfo cctor)
+    {
+        var method = new DynamicMethod("cctor", null, Type.EmptyTypes, cctor.DeclaringType, true);
+        ILGenerator il = method.GetILGenerator();
+        il.Emit(OpCodes.Call, cctor);
+        il.Emit(OpCodes.Ret);
+        method.Invoke(null, null);
     }
 }
 

@@ -67,7 +67,8 @@ public class GP_AchievementResult
 }
 
 /// <summary>
-/// Google Play achievements and leaderboards: the UI calls only count that they were asked for.
+/// Google Play achievements and leaderboards: the UI calls only count that they were asked for;
+/// achievement reports are kept as id to steps and answered with ActionAchievementUpdated.
 /// </summary>
 public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 {
@@ -75,6 +76,29 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
     public int achievementsUIShown;
     public int leaderBoardsUIShown;
+    public Dictionary<string, int> reportedSteps = new Dictionary<string, int>();
+
+    public void UnlockAchievement(string achievementId)
+    {
+        Report(achievementId, 1);
+    }
+
+    public void IncrementAchievement(string achievementId, int numsteps)
+    {
+        Report(achievementId, numsteps);
+    }
+
+    private void Report(string achievementId, int steps)
+    {
+        int had;
+        reportedSteps.TryGetValue(achievementId, out had);
+        reportedSteps[achievementId] = had + steps;
+        Debug.Log("GooglePlayManager: achievement " + achievementId + " +" + steps);
+        if (ActionAchievementUpdated != null)
+        {
+            ActionAchievementUpdated(new GP_AchievementResult());
+        }
+    }
 
     public void ShowAchievementsUI()
     {

@@ -1,11 +1,11 @@
-// Stand-in for the store's billing service; it does the plain thing only: unpaid, every request fails unless a test sets it otherwise.
+// Stand-in for the store's billing service; it does the plain thing only: unpaid, every request fails (on the next frame) unless a test sets it otherwise.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Answers at once. Product requests fail until SetProducts; purchases fail until
-/// SetPurchaseResult; Reset puts both back.
+/// Answers on the next frame, as a store does later. Product requests fail until SetProducts;
+/// purchases fail until SetPurchaseResult; Reset puts both back.
 /// </summary>
 public static class BillingService
 {
@@ -13,11 +13,22 @@ public static class BillingService
 
     private static Dictionary<string, string> _prices;
     private static PurchaseResult _purchaseResult = PurchaseResult.Fail;
+    private static Answerer _answerer;
 
     /// <summary>
     /// Gives the prices of the requested ids that are known (all known ones if ids is null).
     /// </summary>
     public static void RequestProducts(string[] ids, Action<Dictionary<string, string>> onLoaded, Action<string> onFailed)
+    {
+        Later(() => AnswerProducts(ids, onLoaded, onFailed));
+    }
+
+    public static void Purchase(string id, Action<string> onDone, Action onCancelled, Action<string> onFailed)
+    {
+        Later(() => AnswerPurchase(id, onDone, onCancelled, onFailed));
+    }
+
+    private static void AnswerProducts(string[] ids, Action<Dictionary<string, string>> onLoaded, Action<string> onFailed)
     {
         if (_prices == null)
         {
@@ -38,7 +49,7 @@ public static class BillingService
         if (onLoaded != null) onLoaded(result);
     }
 
-    public static void Purchase(string id, Action<string> onDone, Action onCancelled, Action<string> onFailed)
+    private static void AnswerPurchase(string id, Action<string> onDone, Action onCancelled, Action<string> onFailed)
     {
         switch (_purchaseResult)
         {
@@ -73,5 +84,34 @@ public static class BillingService
     {
         _prices = null;
         _purchaseResult = PurchaseResult.Fail;
+    }
+
+    private static void Later(Action answer)
+    {
+        if (_answerer == null)
+        {
+            GameObject go = new GameObject("BillingService");
+            UnityEngine.Object.DontDestroyOnLoad(go);
+            _answerer = go.AddComponent<Answerer>();
+        }
+        _answerer.pending.Add(answer);
+    }
+
+    /// <summary>
+    /// Gives the answers asked for before this frame's Update.
+    /// </summary>
+    private class Answerer : MonoBehaviour
+    {
+        public List<Action> pending = new List<Action>();
+
+        private void Update()
+        {
+            Action[] answers = pending.ToArray();
+            pending.Clear();
+            foreach (Action answer in answers)
+            {
+                answer();
+            }
+        }
     }
 }

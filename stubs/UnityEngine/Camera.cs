@@ -11,6 +11,9 @@ namespace UnityEngine
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
 
+        // Cameras draw in order of depth: a higher one draws over a lower one.
+        public float depth { get; set; }
+
         public float aspect
         {
             get { return Screen.height > 0 ? (float)Screen.width / Screen.height : 1f; }

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// The first scene's start: sets the app up, stays for the whole run to pass pause and quit on to
+/// the managers, and loads the opening scene.
+/// </summary>
+public class GameStart : MonoBehaviour
+{
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        SysCommon.Sutup();
+        if (SaveManager.GetQualSaveState())
+            Platform.hardwareLevel = SaveManager.GetQuality();
+        AnalyticsManager.SetUp();
+        NotificationManager.SetUp();
+        SceneLoader.LoadScene(SceneType.OPENING);
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        SaveManager.OnPause(pause);
+        AnalyticsManager.OnPause(pause);
+        NotificationManager.OnPause(pause);
+    }
+
+    void OnApplicationQuit()
+    {
+        SaveManager.Terminate();
+        AnalyticsManager.Terminate();
+    }
+}
