@@ -39,12 +39,19 @@ public class GameManager : SingleScript<GameManager>
     }
 
     /// <summary>
-    /// The level is won: its stars and time are saved and the next level opens.
+    /// The level is won: its stars and time are saved and the next level opens. A win that fills
+    /// its world has the menu run the world's completion; the last level of a full world played
+    /// again has the menu move on to the next world.
     /// </summary>
     public void OnComplete()
     {
         int stars = StarsManager.StarsCount;
+        bool wasFull = PlayerProfile.isCurrentWorldFull;
         NonScriptableSingleton<PlayerProfile>.instance.SaveLevelResult(stars, Time.time - _startTime);
+        if (!wasFull && PlayerProfile.isCurrentWorldFull)
+            CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
+        else if (PlayerProfile.currentLevel.Value == GameConstants.LEVELS_COUNT_ON_WORLD - 1)
+            CSCompleteWorld.SetStart(OpenWorld.JUST_MOVE);
         AnalyticsManager.EndLevelStart(_launchAmount);
         AnalyticsManager.LogLevelFinish(ValuesConverter.LevelName(PlayerProfile.currentLevel), stars);
         if (LevelComplete_Event != null) LevelComplete_Event();

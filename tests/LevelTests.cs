@@ -214,6 +214,25 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void AWinThatFillsItsWorldHasTheMenuCompleteItAndAReplayOfItsLastLevelMoveOn()
+    {
+        BuildLevel();
+        EngineHost.RegisterResource("Prefabs/Levels/Level_0_24", Resources.Load("Prefabs/Levels/Level_0_0"));
+        for (int level = 0; level < 24; level++)
+            SaveManager.SaveLevelCompleteness(0, level, LevelState.COMPLETED);
+        for (int play = 0; play < 2; play++)
+        {
+            PlayerProfile.instance.SetCurrentLevel(0, 24);
+            EngineHost.LoadScene("GameScene");
+            EngineHost.RunFor(3f);
+            Tap(Find<BudObject>(), "OnTouch");
+            Assert.Equal(play == 0 ? OpenWorld.MOVE_N_OPEN : OpenWorld.JUST_MOVE, CSCompleteWorld.worldCompleted);
+        }
+        Assert.Equal(LevelState.OPENED, SaveManager.GetLevelCompleteness(1, 0));
+        Assert.Contains(AchManager.instance.doneAchievements, a => a.name == "AchWorldCompleted0");
+    }
+
+    [Fact]
     public void PauseHaltsTheLevelAndResumesRestartsOrLeavesIt()
     {
         BuildLevel();
