@@ -24,11 +24,11 @@ public class BeamObject : CustomBehaviour
     private bool _hasTargetChanged;
 
     /// <summary>
-    /// Every layer a raycast sees by default, but the shields and the stars.
+    /// Every layer a raycast sees by default but the stars: a switched-on shield stops the beam.
     /// </summary>
     private static int OrdinaryMask
     {
-        get { return Physics.DefaultRaycastLayers & ~(1 << LayerMask.NameToLayer(SHIELD_LAYER)) & ~(1 << LayerMask.NameToLayer(StarController.LAYER)); }
+        get { return Physics.DefaultRaycastLayers & ~(1 << LayerMask.NameToLayer(StarController.LAYER)); }
     }
 
     /// <summary>
@@ -95,8 +95,13 @@ public class BeamObject : CustomBehaviour
         return copy;
     }
 
+    /// <summary>
+    /// Links reflection as this beam's continuation; one it had before is destroyed, as nothing
+    /// would trace it again.
+    /// </summary>
     public void SetRelations(BeamObject reflection)
     {
+        if (_reflection != reflection) DestroyReflection();
         _reflection = reflection;
         reflection._sourceBeam = this;
     }
@@ -186,11 +191,12 @@ public class BeamObject : CustomBehaviour
     }
 
     /// <summary>
-    /// Lets the raycast hit the BeamShield layer "FuckingPrismCollider".
+    /// Lets the beam pass the BeamShield layer "FuckingPrismCollider": the beam that an object takes
+    /// in goes through the shield that the object raises against the others.
     /// </summary>
     public void SwitchMaskToFuckingShield()
     {
-        _mask = OrdinaryMask | (1 << LayerMask.NameToLayer(SHIELD_LAYER));
+        _mask = OrdinaryMask & ~(1 << LayerMask.NameToLayer(SHIELD_LAYER));
     }
 
     public void SwitchMaskToOrdinary()

@@ -71,7 +71,8 @@ public abstract class BeamReciever : LevelObject, IControlable
     }
 
     /// <summary>
-    /// A switched-on shield of the given colour, parented to this object.
+    /// A shield of the given colour, parented to this object; it starts switched off, as a switched-on
+    /// one stops every beam but those that the object takes in.
     /// </summary>
     protected void CreateShield(BeamColor colour, Vector3 position, float size)
     {
@@ -81,6 +82,6 @@ public abstract class BeamReciever : LevelObject, IControlable
         so.GetComponent<Renderer>().material.color = ValuesConverter.GetColour(colour);
         BeamShield shield = so.GetComponent<BeamShield>();
         shield.SetShield(size);
-        shield.ActivateShield(true);
+        shield.ActivateShield(false);
     }
 }

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Blocker on the layer "FuckingPrismCollider" around an object that re-emits a beam; only beams
-/// whose mask was switched to the shield see it.
+/// Blocker on the layer "FuckingPrismCollider" around an object that re-emits a beam: while it is
+/// switched on, it stops every beam but those whose mask was switched to the shield.
 /// </summary>
 public class BeamShield : CustomBehaviour
 {

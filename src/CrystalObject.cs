@@ -75,8 +75,8 @@ public class CrystalObject : BeamReciever {
 		_shield = so.GetComponent<BeamShield>();
 		_shield.SetShield(shieldSize);
 		_shield.transform.parent = transform;
-		// The shield goes on its own layer so beams can be masked to hit it while the prism is
-		// splitting.
+		// The shield goes on its own layer so the split beam can be masked to pass it while the
+		// prism is splitting.
 		_shield.gameObject.layer = LayerMask.NameToLayer ("FuckingPrismCollider");
 		_shield.ActivateShield(false);
 
@@ -119,7 +119,7 @@ public class CrystalObject : BeamReciever {
 			_mode = 0;
 		}
 		SwitchCrystalGraphics();
-		foreach(var b in _beamsPool) {
+		foreach(var b in _beamsPool.ToArray()) {
 			b.Act();
 			StartBeamAs(b);
 		}

@@ -64,7 +64,8 @@ public enum ControlType
 {
     STATIC,
     MOVING,
-    TELEPORTATION
+    TELEPORTATION,
+    ROTATING
 }
 
 public enum ActionType

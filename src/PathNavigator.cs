@@ -43,6 +43,8 @@ public class PathNavigator : CustomBehaviour {
 	
 	IEnumerator MoveCharacterCor() {
 		
+		// The object keeps its height on the way too.
+		_nextWP.y = transform.position.y;
 		// Progress is measured as distance travelled from the start point instead of distance
 		// left, so the loop ends even if MoveTowards stops slightly short.
 		_comparer = (_nextWP - transform.position).magnitude;

@@ -32,9 +32,9 @@ public class TransparentButtonAggregator : ButtonTarget {
 	void CheckActivation () {
 		bool check = true;
 		// Targets fire only when the set of pressed activators is exactly the configured list,
-		// compared as sorted sequences, so the order of pressing does not matter.
+		// compared as sequences sorted by instance id, so the order of pressing does not matter.
 		if (!(_nActivators == _activeActivators.Count && 
-		      _activeActivators.OrderBy(t=>t).SequenceEqual(activators.OrderBy(t=>t)))) 
+		      _activeActivators.OrderBy(t=>t.GetInstanceID()).SequenceEqual(activators.OrderBy(t=>t.GetInstanceID())))) 
 		{
 			check = false;
 		}
@@ -48,13 +48,13 @@ public class TransparentButtonAggregator : ButtonTarget {
 		bool check = true;
 		
 		if (_nActivators == _activeActivators.Count
-		    && _activeActivators.OrderBy(t=>t).SequenceEqual(activators.OrderBy(t=>t))) 
+		    && _activeActivators.OrderBy(t=>t.GetInstanceID()).SequenceEqual(activators.OrderBy(t=>t.GetInstanceID()))) 
 		{
 			check = false;
 		}
 
 		if (check)
-			for (int i = 0; i < targets.Length; i++) targets[i].Activate(true, null);
+			for (int i = 0; i < targets.Length; i++) targets[i].Activate(false, null);
 	}
 
 

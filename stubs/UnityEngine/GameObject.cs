@@ -120,6 +120,22 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
+        // Calls the method of that name that takes the value on every component that has one, private too.
+        public void SendMessage(string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            bool received = false;
+            if (!isAsset && activeInHierarchy)
+            {
+                foreach (Component c in components.ToArray())
+                {
+                    MonoBehaviour mb = c as MonoBehaviour;
+                    if (mb != null && !mb.destroyed && Messages.Send(mb, methodName, value)) received = true;
+                }
+            }
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
         // The first active live object with that name.
         public static GameObject Find(string name)
         {

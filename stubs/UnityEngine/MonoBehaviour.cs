@@ -198,6 +198,19 @@ namespace UnityEngine
             if (m != null) Invoke(target, m, new object[] { value });
         }
 
+        // Calls a one-parameter message that takes the value if the component has it; true if it had one.
+        internal static bool Send(MonoBehaviour target, string name, object value)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (MethodInfo m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (m.Name == name && m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsInstanceOfType(value))
+                    {
+                        Invoke(target, m, new[] { value });
+                        return true;
+                    }
+            return false;
+        }
+
         // An exception is logged and the caller goes on, as the player does.
         static object Invoke(MonoBehaviour target, MethodInfo m, object[] args)
         {
