@@ -42,6 +42,15 @@ public static class Program
         EngineHost.RunFor(1f);
         Show("Back on world 2, tapping its level 25");
 
+        EngineHost.RunFor(3f);
+        Show("The beam goes through the star and the fragment onto the bud, which lights");
+        Tap(UnityEngine.Object.FindObjectOfType<BudObject>().transform.Find("Touch"), Camera.main);
+        EngineHost.RunFor(4f);
+        Show("A tap on the lit bud ends the level: the star flies home and the win popup shows it");
+        Tap(Popup("WIN").Find("Menu"));
+        EngineHost.RunFor(2f);
+        Show("The win popup's button leads back to the menu");
+
         foreach (string error in EngineHost.errors)
             Console.WriteLine("error: " + error);
     }
@@ -64,11 +73,12 @@ public static class Program
     /// <summary>
     /// Taps the object where the camera that shows it puts it on the screen, then lets a second pass.
     /// </summary>
-    static void Tap(Transform target)
+    static void Tap(Transform target, Camera camera = null)
     {
-        Camera camera = target.GetComponent<MainMenuLevelItem>() != null
-            ? SingleScript<CameraController>.instance.GetComponent<Camera>()
-            : GameObject.Find("gui_camera").GetComponent<Camera>();
+        if (camera == null)
+            camera = target.GetComponent<MainMenuLevelItem>() != null
+                ? SingleScript<CameraController>.instance.GetComponent<Camera>()
+                : GameObject.Find("gui_camera").GetComponent<Camera>();
         Vector3 point = camera.WorldToScreenPoint(target.position);
         EngineHost.Tap(new Vector2(point.x, point.y));
         EngineHost.RunFor(1.5f);
@@ -95,7 +105,8 @@ public static class Program
         Console.WriteLine("== " + step);
         Console.WriteLine("scene:  " + Application.loadedLevelName);
         foreach (PopupBase popup in Popups())
-            Console.WriteLine("popup:  " + popup.name.Replace("(Clone)", "") + Texts(popup.gameObject) + " " + Buttons(popup.gameObject));
+            Console.WriteLine("popup:  " + popup.name.Replace("(Clone)", "") + Texts(popup.gameObject) + " " + Buttons(popup.gameObject)
+                + (popup is WinPopup ? " stars shown: " + ((WinPopup)popup).stars.Count(s => s.activeSelf) : ""));
         if (!SingleScript<CSOpenCutscene>.isNull)
         {
             CSOpenCutscene cutscene = SingleScript<CSOpenCutscene>.instance;
@@ -105,7 +116,12 @@ public static class Program
         if (gui != null && Buttons(gui) != "")
             Console.WriteLine("menu:   " + Buttons(gui));
         if (Application.loadedLevelName == "GameScene")
-            Console.WriteLine("level:  world " + (PlayerProfile.currentLevel.Key + 1) + ", level " + (PlayerProfile.currentLevel.Value + 1));
+        {
+            Console.WriteLine("level:  world " + (PlayerProfile.currentLevel.Key + 1) + ", level " + (PlayerProfile.currentLevel.Value + 1)
+                + ", stars lit: " + StarsManager.StarsCount + " " + Buttons(SingleScript<GameGUI>.instance.gameObject));
+            foreach (LevelObject levelObject in UnityEngine.Object.FindObjectsOfType(typeof(LevelObject)))
+                Console.WriteLine("object: " + levelObject.name + " " + levelObject.objectType + " " + levelObject.objectState);
+        }
         if (SingleScript<MainMenuManager>.isNull)
             return;
         MainMenuManager menu = SingleScript<MainMenuManager>.instance;

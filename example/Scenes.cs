@@ -6,7 +6,7 @@ using UnityEngine;
 /// with only the children and fields that the code looks up; art is left blank. Popups and the
 /// menu's buttons lie before a GUI camera drawn over the world's.
 /// </summary>
-public static class Scenes
+public static partial class Scenes
 {
     public const float CUTSCENE_LENGTH = 5f;
 
@@ -18,8 +18,8 @@ public static class Scenes
         EngineHost.RegisterScene("SceneLoader", BuildLoader);
         EngineHost.RegisterScene("CSOpening", BuildOpening);
         EngineHost.RegisterScene("MenuScene", BuildMenu);
-        // The level scene is the level flow's part; here it stays empty.
-        EngineHost.RegisterScene("GameScene", () => { });
+        EngineHost.RegisterScene("GameScene", BuildGame);
+        RegisterLevel();
 
         Material stuff = new Material(Shader.Find("Menu/Stuff"));
         for (int i = 0; i < GameConstants.WORLDS_COUNT; i++)

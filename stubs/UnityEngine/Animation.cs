@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animation, AnimationState and AnimationClip: clip states whose time runs on Time.time at their speed; nothing moves.
+// Stand-in for Unity's Animation, AnimationState, AnimationClip and AnimationEvent: clip states whose time runs on Time.time at their speed, sending their clips' events as they pass them; nothing moves.
 using System;
 using System.Collections.Generic;
 
@@ -81,6 +81,14 @@ namespace UnityEngine
             return state != null && state.playing;
         }
 
+        // Sends, to this object, the events that the playing clips passed since the last call.
+        internal void SendEvents()
+        {
+            foreach (AnimationState state in _states.ToArray())
+                foreach (string function in state.PassedEvents())
+                    gameObject.SendMessage(function, SendMessageOptions.DontRequireReceiver);
+        }
+
         // A clone gets states of its own.
         protected internal override void OnCloned()
         {
@@ -95,6 +103,7 @@ namespace UnityEngine
         private float _time;   // the time at _since
         private float _since;  // Time.time when _time was last fixed
         private float _speed = 1f;
+        private float _sent;   // the time up to which the clip's events were sent
 
         internal AnimationState(AnimationClip clip, string name)
         {
@@ -142,6 +151,20 @@ namespace UnityEngine
             _time = t;
             _since = Time.time;
             _enabled = true;
+            _sent = t;
+        }
+
+        // The functions of the clip's events between the time sent last and now, in the playing direction.
+        internal List<string> PassedEvents()
+        {
+            List<string> functions = new List<string>();
+            if (!_enabled || clip == null) return functions;
+            float now = time;
+            foreach (AnimationEvent e in clip.events)
+                if (_speed > 0f ? e.time > _sent && e.time <= now : e.time < _sent && e.time >= now)
+                    functions.Add(e.functionName);
+            _sent = now;
+            return functions;
         }
 
         internal void Stop()
@@ -176,6 +199,22 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
+        private List<AnimationEvent> _events = new List<AnimationEvent>();
+
         public float length { get; set; }
+
+        public AnimationEvent[] events { get { return _events.ToArray(); } }
+
+        public void AddEvent(AnimationEvent evt)
+        {
+            _events.Add(evt);
+        }
+    }
+
+    // A call by name that a clip makes to its object when its time passes.
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
     }
 }

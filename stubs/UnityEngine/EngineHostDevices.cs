@@ -48,6 +48,11 @@ namespace UnityEngine
 
         static partial void EndFrameDevices()
         {
+            foreach (GameObject go in LiveObjects)
+            {
+                Animation animation = go.GetComponent<Animation>();
+                if (animation != null && animation.enabled && go.activeInHierarchy) animation.SendEvents();
+            }
             Input.EndFrame();
         }
 
