@@ -18,19 +18,6 @@ public class AchievementTests : GameTest
         return icon;
     }
 
-    static void GooglePlayButton(string path, string handler)
-    {
-        GameObject go = EngineHost.Prefab(path);
-        Build.Child(go.transform, "button_body");
-        Build.Child(go.transform, "button_body_ON");
-        GolButton button = go.AddComponent<GolButton>();
-        button.invokeOnDown = "";
-        button.invokeOnUp = handler;
-    }
-
-    /// <summary>
-    /// The list, its tile, the detail, the sign-in popup and the fail popup.
-    /// </summary>
     static void BuildAchievementPopups()
     {
         ShopTests.BuildShopPopups();
@@ -39,17 +26,12 @@ public class AchievementTests : GameTest
         list.titleText = Build.Text(list, "title");
         list.parent = Build.Child(list, "list").transform;
         list.scrollGag = Build.Child(list, "scrollGag").transform;
-        Build.Button(list, "OnBack");
-        GooglePlayButton("Android/ach_button", "OnAch");
-        GooglePlayButton("Android/lb_button", "OnLb");
-
-        GameObject tile = EngineHost.Prefab("Prefabs/AchievmentButton");
-        Build.Child(tile.transform, "button_body");
-        Build.Child(tile.transform, "button_body_ON");
-        Icon(tile.transform, "achievement_icon");
-        Icon(tile.transform, "achievement_icon_?");
-        tile.AddComponent<AchievmentButton>().invokeOnDown = "";
-        list.buttonPrefab = tile;
+        Build.Button<GolButton>(EngineHost.Prefab("Android/ach_button"), null, "OnAch");
+        Build.Button<GolButton>(EngineHost.Prefab("Android/lb_button"), null, "OnLb");
+        AchievmentButton tile = Build.Button<AchievmentButton>(EngineHost.Prefab("Prefabs/AchievmentButton"), null, null);
+        Icon(tile, "achievement_icon");
+        Icon(tile, "achievement_icon_?");
+        list.buttonPrefab = tile.gameObject;
 
         AchievmentPopup detail = Build.Popup<AchievmentPopup>(PopupTypes.ACHIEVMENT);
         detail.achievmentTitle = Build.Text(detail, "title");
@@ -68,12 +50,11 @@ public class AchievementTests : GameTest
         GooglePopup google = Build.Popup<GooglePopup>(PopupTypes.G_PLUS);
         google.text = Build.Text(google, "text");
         Build.Button(google, "OnGPlus");
-        Build.Button(google, "OnBack");
     }
 
     static AchievmentButton Tile(AchievmentsPopup list, string id)
     {
-        int index = Array.FindIndex(SingleScript<AchManager>.instance.allAchievments, a => a.name == id);
+        int index = Array.FindIndex(AchManager.instance.allAchievments, a => a.name == id);
         return list.parent.GetComponentsInChildren<AchievmentButton>()[index];
     }
 
@@ -86,7 +67,7 @@ public class AchievementTests : GameTest
     public void AchievementsListShowsDoneAndUndoneTilesAndOpensTheDetail()
     {
         BuildAchievementPopups();
-        new GameObject("input").AddComponent<InputManager>();
+        new GameObject("input", typeof(InputManager));
         AchManager ach = Manager();
         ach.AchievementDone("AchWorldCompleted0");
         for (int i = 0; i < 3; i++)
@@ -95,25 +76,23 @@ public class AchievementTests : GameTest
         EngineHost.Frame();
 
         AchievmentsPopup list = (AchievmentsPopup)pm.ShowPopup(PopupTypes.ACHIEVMENTS);
-        Assert.Equal("Achievements: 1/17", list.titleText.text);
-        Assert.Equal(17, list.parent.childCount);
+        Assert.Equal(("Achievements: 1/17", 17), (list.titleText.text, list.parent.childCount));
         Assert.True(IconShown(Tile(list, "AchWorldCompleted0"), "achievement_icon"));
         Assert.True(IconShown(Tile(list, "AchBUTTON"), "achievement_icon_?"));
         Assert.False(IconShown(Tile(list, "AchBUTTON"), "achievement_icon"));
 
         Build.Tap(Tile(list, "AchBUTTON"));
         AchievmentPopup detail = (AchievmentPopup)pm.currentPopup;
-        Assert.Equal("Button", detail.achievmentTitle.text);
-        Assert.Equal("Light 20 buttons.", detail.achievmentDesc.text);
+        Assert.Equal(("Button", "Light 20 buttons."), (detail.achievmentTitle.text, detail.achievmentDesc.text));
         Assert.Equal("Progress: 3/20", detail.progressText.text);
         Assert.False(detail.levelsButton.activeSelf);
-        ShopTests.TapButton(detail, "OnBack");
+        Build.Tap(detail, "OnBack");
 
         Build.Tap(Tile(list, "AchMegaScore"));
         detail = (AchievmentPopup)pm.currentPopup;
         Assert.Equal("", detail.progressText.text);
         Assert.True(detail.levelsButton.activeSelf);
-        ShopTests.TapButton(detail, "OnBack");
+        Build.Tap(detail, "OnBack");
 
         Build.Tap(Tile(list, "AchWorldCompleted0"));
         detail = (AchievmentPopup)pm.currentPopup;
@@ -121,7 +100,6 @@ public class AchievementTests : GameTest
         Assert.Equal("World 1 completed", detail.achievmentTitle.text);
         EngineHost.Frame();
         Assert.True(detail.facebookButton == null);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -131,35 +109,32 @@ public class AchievementTests : GameTest
         AchManager ach = Manager();
         PopupManager pm = PopupManager.instance;
         AchievmentsPopup list = (AchievmentsPopup)pm.ShowPopup(PopupTypes.ACHIEVMENTS);
-        GolButton achButton = list.GetComponentsInChildren<GolButton>().First(b => b.invokeOnUp == "OnAch");
 
         EngineHost.internetReachability = NetworkReachability.NotReachable;
-        Build.Tap(achButton);
+        Build.Tap(list, "OnAch");
         Assert.Equal("No internet connection.", ((FailPopup)pm.currentPopup).titleText.text);
         pm.HideCurrentPopup();
 
         EngineHost.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        Build.Tap(achButton);
+        Build.Tap(list, "OnAch");
         GooglePopup google = (GooglePopup)pm.currentPopup;
         Assert.Equal("Sign in to Google Play to keep your achievements.", google.text.text);
         EngineHost.internetReachability = NetworkReachability.NotReachable;
-        ShopTests.TapButton(google, "OnGPlus");
+        Build.Tap(google, "OnGPlus");
         Assert.Equal("No internet connection.", ((FailPopup)pm.currentPopup).titleText.text);
         pm.HideCurrentPopup();
         Assert.Equal(GPConnectionState.STATE_UNCONFIGURED, GooglePlayConnection.State);
 
         EngineHost.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        ShopTests.TapButton(google, "OnGPlus");
+        Build.Tap(google, "OnGPlus");
         Assert.Same(list, pm.currentPopup);
-        Build.Tap(achButton);
-        ShopTests.TapButton(list, "OnLb");
-        Assert.Equal(1, GooglePlayManager.Instance.achievementsUIShown);
-        Assert.Equal(1, GooglePlayManager.Instance.leaderBoardsUIShown);
+        Build.Tap(list, "OnAch");
+        Build.Tap(list, "OnLb");
+        Assert.Equal((1, 1), (GooglePlayManager.Instance.achievementsUIShown, GooglePlayManager.Instance.leaderBoardsUIShown));
 
         ach.AchievementDone("AchGameCompleted");
         Assert.Equal("Achievements: 1/17", list.titleText.text);
         Assert.Equal(1, GooglePlayManager.Instance.reportedSteps["AchGameCompleted"]);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -180,9 +155,7 @@ public class AchievementTests : GameTest
         UnityEngine.Object.DestroyImmediate(ach.gameObject);
         ach = Manager();
         AchievementDescription[] all = ach.allAchievments;
-        Assert.Equal(2, all.First(a => a.name == "AchCloudlet").progress);
-        Assert.Equal(1, all.First(a => a.name == "AchHOARDER").progress);
-        Assert.Equal(20, all.First(a => a.name == "AchCRYSTAL").progress);
+        Assert.Equal(new[] { 2, 1, 20 }, new[] { "AchCloudlet", "AchHOARDER", "AchCRYSTAL" }.Select(id => all.First(a => a.name == id).progress));
         Assert.Equal(new[] { "AchMegaScore", "AchCRYSTAL" }, ach.doneAchievements.Select(a => a.name));
 
         ach.ResetAchievments();

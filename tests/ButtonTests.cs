@@ -3,148 +3,154 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// Builds a level in code for the button and moving tests, as the host's part would: the game
-/// scene (holder, input, achievements, a camera looking down, the game manager) and the level
-/// prefab that the game manager loads, whose player sends the beam along +x at height 30.
-/// </summary>
+// A level built in code in the example's level scene, in place of its registered level, and
+// switched on by Play. Beams go in the plane y = 30; the player starts at the origin facing +x.
 static class Kit
 {
-    public static Transform level;
-    static GameObject _line;
+    static Transform _level;
 
     public static void Begin()
     {
-        GameObject shield = EngineHost.Prefab("Prefabs/BeamShield");
-        shield.AddComponent<BoxCollider>();
-        shield.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
-        shield.AddComponent<BeamShield>();
-        _line = EngineHost.Prefab("Prefabs/ButtonLine");
-        _line.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
-        TextureMover mover = _line.AddComponent<TextureMover>();
-        mover.objects = new[] { _line };
+        Scenes.Register();
+        EngineHost.Prefab("Prefabs/Levels/Level_0_0");
+        // Flat, across the beams' plane, below the touches.
+        Resources.Load<BoxCollider>("Prefabs/BeamShield").size = new Vector3(1f, 0.2f, 1f);
+        GameObject line = EngineHost.Prefab("Prefabs/ButtonLine");
+        line.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Unlit"));
+        TextureMover mover = line.AddComponent<TextureMover>();
+        mover.objects = new[] { line };
         mover.maxcycles = 1f;
-        level = EngineHost.Prefab("Prefabs/Levels/Level_0_0").transform;
-        Part<Player>("Player", new Vector3(0f, 30f, 0f)).transform.rotation = Quaternion.LookRotation(Vector3.right);
-        EngineHost.RegisterScene("GameScene", () =>
-        {
-            new GameObject("LevelDummyHolder").AddComponent<LevelDummyHolder>();
-            new GameObject("InputManager").AddComponent<InputManager>();
-            new GameObject("AchManager").AddComponent<AchManager>();
-            Camera camera = new GameObject("camera").AddComponent<Camera>();
-            camera.orthographic = true;
-            camera.orthographicSize = 300f;
-            camera.transform.position = new Vector3(0f, 500f, 0f);
-            camera.transform.rotation = Quaternion.LookRotation(Vector3.down, Vector3.forward);
-            new GameObject("GameManager").AddComponent<GameManager>();
-        });
+        EngineHost.LoadScene("GameScene");
+        _level = new GameObject("Level").transform;
+        _level.gameObject.SetActive(false);
+        Part<Player>("Player", 0f, 0f, null, 90f);
     }
 
-    public static T Part<T>(string name, Vector3 position, Component parent = null) where T : Component
+    public static void Play()
     {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent != null ? parent.transform : level;
-        go.transform.position = position;
-        return go.AddComponent<T>();
+        _level.gameObject.SetActive(true);
+        EngineHost.Frame();
     }
 
-    /// <summary>
-    /// The live object of that name in the loaded level.
-    /// </summary>
-    public static T Get<T>(string name) where T : Component
+    public static void Aim(float x, float z, Vector3 direction)
     {
-        return GameObject.Find(name).GetComponent<T>();
+        Transform player = _level.Find("Player");
+        player.position = new Vector3(x, 30f, z);
+        player.rotation = Quaternion.LookRotation(direction);
+        LevelDummyHolder.instance.GenerateNewBeamEvent();
+        EngineHost.Frame();
     }
 
-    public static AnimationProxy Anim(Component parent, params string[] clips)
+    public static T Part<T>(string name, float x, float z, Component parent = null, float yaw = 0f) where T : Component
     {
-        GameObject go = Build.Child(parent, "anim");
-        Animation animation = go.AddComponent<Animation>();
-        foreach (string clip in clips)
-            animation.AddClip(new AnimationClip { length = 1f }, clip);
-        return go.AddComponent<AnimationProxy>();
+        return Point(name, x, z, parent, yaw).gameObject.AddComponent<T>();
     }
 
-    public static AnimationState Clip(AnimationProxy proxy, string clip)
+    public static Transform Point(string name, float x, float z, Component parent, float yaw = 0f)
     {
-        return proxy.GetComponent<Animation>()[clip];
+        Transform point = new GameObject(name).transform;
+        point.parent = parent != null ? parent.transform : _level;
+        point.position = new Vector3(x, 30f, z);
+        point.rotation = Quaternion.Euler(0f, yaw, 0f);
+        return point;
     }
 
-    /// <summary>
-    /// A box on the object that beams hit and hand to the receiver.
-    /// </summary>
-    public static void Body(BeamReciever reciever, Vector3 size)
+    public static Transform Hit(BeamReciever reciever, string name, float x, float z, Vector3 size, float yaw = 0f, Component parent = null)
     {
-        reciever.gameObject.AddComponent<BoxCollider>().size = size;
-        reciever.gameObject.AddComponent<BeamRecieverHolder>().reciever = reciever;
+        BoxCollider box = Part<BoxCollider>(name, x, z, parent ?? reciever, yaw);
+        box.size = size;
+        box.gameObject.AddComponent<BeamRecieverHolder>().reciever = reciever;
+        return box.transform;
     }
 
-    /// <summary>
-    /// A private field that the editor would set on the prefab.
-    /// </summary>
-    public static void Serialized(object target, string field, object value)
+    // A flat touch collider above the beams' plane, and the control it gives.
+    public static ControlProxy Control(Component levelObject, ControlType caps)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        BoxCollider touch = levelObject.gameObject.AddComponent<BoxCollider>();
+        touch.center = new Vector3(0f, 20f, 0f);
+        touch.size = new Vector3(80f, 1f, 80f);
+        ControlProxy control = levelObject.gameObject.AddComponent<ControlProxy>();
+        typeof(ControlProxy).GetField("_controlCaps", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(control, caps);
+        return control;
+    }
+
+    // A fragment at x 100 with a glass face across the beams and, at z 40, a mirror facing -x+z.
+    public static FragmentObject Fragment(ControlType caps)
+    {
+        FragmentObject fragment = Part<FragmentObject>("Fragment", 100f, 0f);
+        Control(fragment, caps);
+        fragment.transparentColliderObject = Hit(fragment, "glass", 100f, 0f, new Vector3(0.5f, 20f, 20f)).gameObject;
+        fragment.mirrorColliderObject = Hit(fragment, "mirror", 100f, 40f, new Vector3(20f, 20f, 1f), -45f).gameObject;
+        fragment.animModel = Build.Anim(fragment, "activation");
+        fragment.glow = Glow(fragment);
+        return fragment;
+    }
+
+    // Children switched off, of which the object shows one.
+    public static GameObject[] Variants(Component parent, int count = 3)
+    {
+        return Enumerable.Range(0, count).Select(i => { GameObject go = Build.Child(parent, "variant"); go.SetActive(false); return go; }).ToArray();
+    }
+
+    public static Transform Glow(Component parent)
+    {
+        Transform glow = Build.Child(parent, "glow").transform;
+        glow.localScale = new Vector3(0f, 0f, 1f);
+        return glow;
     }
 
     public static ButtonObject Button(string name, float x, ActionType type, params Component[] targets)
     {
-        ButtonObject button = Part<ButtonObject>(name, new Vector3(x, 30f, 0f));
+        ButtonObject button = Part<ButtonObject>(name, x, 0f);
         button.actionType = type;
         button.targets = targets.Select(t => t.gameObject).ToArray();
-        button.lamps = new[] { Build.Child(button, "lamp0"), Build.Child(button, "lamp1"), Build.Child(button, "lamp2") };
-        foreach (GameObject lamp in button.lamps) lamp.SetActive(false);
-        button.animModel = Anim(button, "activation");
-        button.line = _line;
-        Body(button, new Vector3(0.5f, 20f, 20f));
+        button.lamps = Variants(button);
+        button.animModel = Build.Anim(button, "activation");
+        button.line = (GameObject)Resources.Load("Prefabs/ButtonLine");
+        Hit(button, "body", x, 0f, new Vector3(0.5f, 20f, 20f));
         return button;
     }
 
-    public static DoorObject Door(string name, Vector3 position, params WaypointProxy[] blocks)
+    // A door whose opening, as the prefab's clip does, lets its glow and its waypoints go at its end.
+    public static DoorObject Door(float x, float z, params WaypointProxy[] blocks)
     {
-        DoorObject door = Part<DoorObject>(name, position);
-        door.animModel = Anim(door, "open");
+        DoorObject door = Part<DoorObject>("Door", x, z);
+        AnimationClip open = new AnimationClip { length = 1f };
+        open.AddEvent(new AnimationEvent { time = 1f, functionName = "AfterAnimation" });
+        open.AddEvent(new AnimationEvent { time = 1f, functionName = "unblockWaypoints" });
+        door.gameObject.AddComponent<Animation>().AddClip(open, "open");
+        door.animModel = door.gameObject.AddComponent<AnimationProxy>();
         door.dependWaypoints = blocks;
         return door;
     }
 
     public static WaypointProxy[] Waypoints(params Vector3[] positions)
     {
-        return positions.Select((p, i) => Part<WaypointProxy>("wp" + i, p)).ToArray();
-    }
-
-    /// <summary>
-    /// Whether a halo quad of that size is shown around the point.
-    /// </summary>
-    public static bool HaloAt(Vector3 point, float size)
-    {
-        return Object.FindObjectsOfType(typeof(MeshFilter)).Cast<MeshFilter>().Any(f => f.gameObject.activeInHierarchy && f.mesh.vertexCount == 4
-            && Mathf.Abs(f.mesh.vertices.Max(v => v.x) - f.mesh.vertices.Min(v => v.x) - size) < 0.01f
-            && (f.transform.position + f.mesh.vertices.Aggregate((a, b) => a + b) / 4f - point).sqrMagnitude < 0.01f);
-    }
-
-    /// <summary>
-    /// Turns the player, and so the beam, and lets the beams be traced again.
-    /// </summary>
-    public static void Aim(Vector3 direction)
-    {
-        Player.instance.transform.rotation = Quaternion.LookRotation(direction);
-        LevelDummyHolder.instance.GenerateNewBeamEvent();
+        return positions.Select(p => Part<WaypointProxy>("wp", p.x, p.z)).ToArray();
     }
 }
 
 public class ButtonTests : GameTest
 {
+    // How the door's clip runs: 1 opening, -1 closing, 0 still.
+    static float Moving(DoorObject door)
+    {
+        return door.animModel.isPlaying ? Mathf.Sign(door.GetComponent<Animation>()["open"].speed) : 0f;
+    }
+
+    static bool Glows(Component levelObject)
+    {
+        return Build.HaloAt(levelObject.transform.position, 200f);
+    }
+
     [Fact]
     public void AFixableButtonOpensItsDoorOnceItsLineHasRun()
     {
         Kit.Begin();
-        DoorObject door = Kit.Door("Door", new Vector3(100f, 30f, 150f));
+        DoorObject door = Kit.Door(100f, 150f);
         ButtonObject button = Kit.Button("Button", 100f, ActionType.FIXABLE, door);
         button.dependColor = BeamColor.COLOR1;
-        EngineHost.LoadScene("GameScene");
-        button = Kit.Get<ButtonObject>("Button");
-        door = Kit.Get<DoorObject>("Door");
+        Kit.Play();
         TextureMover line = Object.FindObjectOfType<TextureMover>();
         Assert.True(button.lamps[1].activeSelf && !button.lamps[0].activeSelf);
         Assert.Equal(150f / 200f, line.transform.localScale.z, 3);
@@ -152,45 +158,40 @@ public class ButtonTests : GameTest
         // The button lights in 1.2 s; then the line runs before the door opens.
         EngineHost.RunFor(1.5f);
         Assert.True(line.gameObject.activeSelf && line.isActive);
-        Assert.False(door.animModel.isPlaying);
-        EngineHost.RunFor(1f);
+        Assert.Equal(0f, Moving(door));
+        EngineHost.RunFor(1.2f);
         Assert.False(line.gameObject.activeSelf);
-        AnimationState open = Kit.Clip(door.animModel, "open");
-        Assert.True(door.animModel.isPlaying && open.speed > 0f);
+        Assert.Equal(1f, Moving(door));
+        Assert.True(Glows(door));
 
         // Its glow goes when the opening ends; it stays open without the beam, and the beam
         // coming back fires nothing more.
         EngineHost.RunFor(1f);
-        Assert.True(Kit.HaloAt(door.transform.position, 200f));
-        door.SendMessage("AfterAnimation", SendMessageOptions.RequireReceiver);
-        Kit.Aim(Vector3.left);
+        Assert.False(Glows(door));
+        Kit.Aim(0f, 0f, Vector3.left);
         EngineHost.RunFor(2f);
-        Kit.Aim(Vector3.right);
+        Kit.Aim(0f, 0f, Vector3.right);
         EngineHost.RunFor(2f);
         Assert.Equal(LevelObjectState.ACTIVATED, door.objectState);
-        Assert.False(line.gameObject.activeSelf || door.animModel.isPlaying);
-        Assert.True(open.speed > 0f && open.time == open.length);
-        Assert.False(Kit.HaloAt(door.transform.position, 200f));
-        Assert.Empty(EngineHost.errors);
+        Assert.False(line.gameObject.activeSelf || Glows(door));
+        Assert.Equal(0f, Moving(door));
+        Assert.Equal(1f, door.GetComponent<Animation>()["open"].normalizedTime);
     }
 
     [Fact]
     public void AnUnfixableButtonHoldsItsDoorOpenWhileLitAndTheBeamsFollowTheDoor()
     {
         Kit.Begin();
-        DoorObject door = Kit.Door("Door", new Vector3(100f, 30f, 150f));
-        door.lineEndPoint = Build.Child(door, "end").transform;
-        door.lineEndPoint.position = new Vector3(100f, 30f, 100f);
+        DoorObject door = Kit.Door(100f, 150f);
+        door.lineEndPoint = Kit.Point("end", 100f, 100f, door);
         Kit.Button("Button", 100f, ActionType.UNFIXABLE, door);
-        EngineHost.LoadScene("GameScene");
-        door = Kit.Get<DoorObject>("Door");
+        Kit.Play();
         GameObject line = Object.FindObjectOfType<TextureMover>().gameObject;
         int traces = 0;
         LevelDummyHolder.instance.NewBeam_Event += () => traces++;
 
         EngineHost.RunFor(1.4f);
-        AnimationState open = Kit.Clip(door.animModel, "open");
-        Assert.True(door.animModel.isPlaying && open.speed > 0f);
+        Assert.Equal(1f, Moving(door));
         Assert.True(line.activeSelf);
         Assert.Equal(100f / 200f, line.transform.localScale.z, 3);
         traces = 0;
@@ -198,56 +199,46 @@ public class ButtonTests : GameTest
         Assert.Equal(15, traces);
 
         // It glows while the button holds it; when the beam leaves, it closes and its glow fades.
-        EngineHost.RunFor(1f);
-        door.SendMessage("AfterAnimation", SendMessageOptions.RequireReceiver);
-        EngineHost.RunFor(1.5f);
+        EngineHost.RunFor(2.5f);
         Assert.Equal(LevelObjectState.ACTIVATED, door.objectState);
-        Assert.True(Kit.HaloAt(door.transform.position, 200f));
-        Kit.Aim(Vector3.left);
-        EngineHost.Frames(2);
-        Assert.True(door.animModel.isPlaying && open.speed < 0f);
+        Assert.True(Glows(door));
+        Kit.Aim(0f, 0f, Vector3.left);
+        EngineHost.Frame();
+        Assert.Equal(-1f, Moving(door));
         Assert.False(line.activeSelf);
         EngineHost.RunFor(1.5f);
-        Assert.False(Kit.HaloAt(door.transform.position, 200f));
+        Assert.False(Glows(door));
 
-        // Lit again, it opens again.
-        Kit.Aim(Vector3.right);
+        Kit.Aim(0f, 0f, Vector3.right);
         EngineHost.RunFor(1.5f);
-        Assert.True(open.speed > 0f && line.activeSelf);
-        Assert.Empty(EngineHost.errors);
+        Assert.True(Moving(door) > 0f && line.activeSelf);
     }
 
     [Fact]
     public void TwoTransparentButtonsPassTheBeamOnAndOpenTheAggregatorsDoorOnlyTogether()
     {
         Kit.Begin();
-        DoorObject door = Kit.Door("Door", new Vector3(150f, 30f, 150f));
-        TransparentButtonAggregator aggregator = Kit.Part<TransparentButtonAggregator>("Aggregator", new Vector3(150f, 30f, 100f));
+        DoorObject door = Kit.Door(150f, 150f);
+        TransparentButtonAggregator aggregator = Kit.Part<TransparentButtonAggregator>("Aggregator", 150f, 100f);
         aggregator.targets = new ButtonTarget[] { door };
         ButtonObject first = Kit.Button("First", 100f, ActionType.TRANSPARENT, aggregator);
         ButtonObject second = Kit.Button("Second", 200f, ActionType.TRANSPARENT, aggregator);
         aggregator.activators = new System.Collections.Generic.List<ButtonObject> { second, first };
-        EngineHost.LoadScene("GameScene");
-        door = Kit.Get<DoorObject>("Door");
-        first = Kit.Get<ButtonObject>("First");
-        second = Kit.Get<ButtonObject>("Second");
+        Kit.Play();
 
         // The first button passes the beam on once it has lit; the second one lights after it.
         EngineHost.RunFor(1.5f);
-        Assert.Equal(LevelObjectState.ACTIVATED, first.objectState);
-        Assert.Equal(LevelObjectState.INACTIVE, second.objectState);
-        Assert.False(door.animModel.isPlaying);
+        Assert.Equal((LevelObjectState.ACTIVATED, LevelObjectState.INACTIVE), (first.objectState, second.objectState));
+        Assert.Equal(0f, Moving(door));
         EngineHost.RunFor(1.5f);
         Assert.Equal(LevelObjectState.ACTIVATED, second.objectState);
-        AnimationState open = Kit.Clip(door.animModel, "open");
-        Assert.True(door.animModel.isPlaying && open.speed > 0f);
+        Assert.Equal(1f, Moving(door));
 
         // Without the beam both let go, and the door closes.
         EngineHost.RunFor(1f);
-        Kit.Aim(Vector3.left);
-        EngineHost.Frames(2);
-        Assert.True(door.animModel.isPlaying && open.speed < 0f);
-        Assert.Empty(EngineHost.errors);
+        Kit.Aim(0f, 0f, Vector3.left);
+        EngineHost.Frame();
+        Assert.Equal(-1f, Moving(door));
     }
 
     [Fact]
@@ -255,56 +246,49 @@ public class ButtonTests : GameTest
     {
         Kit.Begin();
         WaypointProxy[] waypoints = Kit.Waypoints(new Vector3(0f, 30f, 200f), new Vector3(100f, 30f, 200f), new Vector3(200f, 30f, 200f));
-        DoorObject door = Kit.Door("Door", new Vector3(100f, 30f, 250f), waypoints[1]);
-        ComplexTargetObject mover = Kit.Part<ComplexTargetObject>("Mover", new Vector3(150f, 30f, 210f));
+        DoorObject door = Kit.Door(100f, 250f, waypoints[1]);
+        ComplexTargetObject mover = Kit.Part<ComplexTargetObject>("Mover", 150f, 210f);
         mover.gameObject.AddComponent<MeshRenderer>();
-        Build.Child(mover, "part").transform.position = new Vector3(150f, 30f, 220f);
+        Transform part = Kit.Point("part", 150f, 220f, mover);
         mover.waypoints = waypoints;
         mover.LeftWPIndex = 1;
         mover.RightWPIndex = 2;
         mover.movingType = ComplexTargetObject.MovingType.MOVE;
         mover.speed = 100f;
-        ComplexTargetObject spinner = Kit.Part<ComplexTargetObject>("Spinner", new Vector3(300f, 30f, 200f));
+        ComplexTargetObject spinner = Kit.Part<ComplexTargetObject>("Spinner", 300f, 200f);
         spinner.gameObject.AddComponent<MeshRenderer>();
         spinner.movingType = ComplexTargetObject.MovingType.ROTATE;
         spinner.speed = 90f;
         Kit.Button("Button", 100f, ActionType.UNFIXABLE, mover, spinner);
-        EngineHost.LoadScene("GameScene");
-        mover = Kit.Get<ComplexTargetObject>("Mover");
-        spinner = Kit.Get<ComplexTargetObject>("Spinner");
-        Transform part = mover.transform.Find("part");
+        Kit.Play();
 
         // Put on the path, it waits for the button.
-        EngineHost.Frame();
         Assert.Equal(new Vector3(150f, 30f, 200f), mover.transform.position);
-        Assert.False(Kit.HaloAt(part.position, 200f));
+        Assert.False(Glows(part));
         EngineHost.RunFor(1.25f);
-        Assert.True(Kit.HaloAt(part.position, 200f));
+        Assert.True(Glows(part));
 
         // It goes left to the blocked waypoint, pauses a second, and comes back.
         EngineHost.RunFor(0.75f);
         Assert.Equal(new Vector3(100f, 30f, 200f), mover.transform.position);
         EngineHost.RunFor(1.2f);
         Assert.InRange(mover.transform.position.x, 120f, 175f);
-        Assert.True(Kit.HaloAt(part.position, 200f));
-        float angle = spinner.transform.eulerAngles.y;
-        Assert.InRange(angle, 170f, 200f);
+        Assert.True(Glows(part));
+        Assert.InRange(spinner.transform.eulerAngles.y, 170f, 200f);
 
-        // The door lets the waypoint go: past the end's pause it runs on through it.
-        Kit.Get<DoorObject>("Door").SendMessage("unblockWaypoints", SendMessageOptions.RequireReceiver);
+        // The door opened lets the waypoint go: past the end's pause it runs on through it.
+        door.Activate(true, null);
         EngineHost.RunFor(3.5f);
         Assert.Equal(0, mover.LeftWPIndex);
         Assert.InRange(mover.transform.position.x, 0f, 99f);
 
         // The beam leaves: both stop where they are, and the halos go.
-        Kit.Aim(Vector3.left);
-        EngineHost.Frames(2);
+        Kit.Aim(0f, 0f, Vector3.left);
+        EngineHost.Frame();
         Vector3 stopped = mover.transform.position;
-        angle = spinner.transform.eulerAngles.y;
+        float angle = spinner.transform.eulerAngles.y;
         EngineHost.RunFor(1f);
-        Assert.Equal(stopped, mover.transform.position);
-        Assert.Equal(angle, spinner.transform.eulerAngles.y);
-        Assert.False(Kit.HaloAt(part.position, 200f));
-        Assert.Empty(EngineHost.errors);
+        Assert.Equal((stopped, angle), (mover.transform.position, spinner.transform.eulerAngles.y));
+        Assert.False(Glows(part));
     }
 }

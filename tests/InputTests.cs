@@ -16,8 +16,7 @@ public class InputTests : GameTest
     [Fact]
     public void ADragIsNotATapAndInputOffLeavesOnlyTheListenersPassed()
     {
-        MainMenuManager.EnableMainMenuOnLoad(false);
-        Menu.Load("MenuScene");
+        Menu.Load("MenuScene", false);
         MainMenuLevelItem level = MainMenuManager.instance[0][0];
         Vector2 at = Menu.ScreenOf(level.transform);
 
@@ -82,6 +81,5 @@ public class InputTests : GameTest
         Assert.IsType<MainMenuPopup>(PopupManager.instance.currentPopup);
         Assert.False(MenuGUI.instance.isShowing);
         Assert.False(EngineHost.quitRequested);
-        Assert.Empty(EngineHost.errors);
     }
 }

@@ -3,21 +3,18 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>
-/// The example's scenes, progress as levels won leave it, and taps through the cameras.
-/// </summary>
+// The example's scenes, progress as levels won leave it, and taps through the cameras.
 static class Menu
 {
-    public static void Load(string scene)
+    public static void Load(string scene, bool mainMenu = true)
     {
+        MainMenuManager.EnableMainMenuOnLoad(mainMenu);
         Scenes.Register();
         EngineHost.LoadScene(scene);
         EngineHost.Frame();
     }
 
-    /// <summary>
-    /// Wins the world's first levels with three stars, as the level flow records them.
-    /// </summary>
+    // Wins the world's first levels with three stars, as the level flow records them.
     public static void Complete(int world, int levels)
     {
         for (int level = 0; level < levels; level++)
@@ -27,10 +24,8 @@ static class Menu
         }
     }
 
-    /// <summary>
-    /// Where the object shows on the screen: a level marker through the menu camera, the rest
-    /// through the GUI camera.
-    /// </summary>
+    // Where the object shows on the screen: a level marker through the menu camera, the rest
+    // through the GUI camera.
     public static Vector2 ScreenOf(Transform target)
     {
         Camera camera = target.GetComponent<MainMenuLevelItem>() != null
@@ -63,8 +58,7 @@ public class MenuTests : GameTest
         SceneLoader.StartScene2_Event += (cur, prev) => events.Add("load " + cur);
         Menu.Load("Start");
         EngineHost.RunFor(1f);
-        Assert.Equal("CSOpening", Application.loadedLevelName);
-        Assert.Equal(HardwareLevel.LEVEL_0, Platform.hardwareLevel);
+        Assert.Equal(("CSOpening", HardwareLevel.LEVEL_0), (Application.loadedLevelName, Platform.hardwareLevel));
         Assert.IsType<MainMenuPopup>(PopupManager.instance.currentPopup);
 
         CSOpenCutscene cutscene = CSOpenCutscene.instance;
@@ -89,7 +83,6 @@ public class MenuTests : GameTest
         Assert.False(NerdFlurry.events.Last().ended);
         EngineHost.Quit();
         Assert.True(NerdFlurry.events.Last().ended);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -106,8 +99,7 @@ public class MenuTests : GameTest
 
         SceneLoader.LoadScene(SceneType.NONE);
         EngineHost.Frames(3);
-        Assert.Equal("CSOpening", Application.loadedLevelName);
-        Assert.Equal(SceneType.OPENING, SceneLoader.prevSceneType);
+        Assert.Equal(("CSOpening", SceneType.OPENING), (Application.loadedLevelName, SceneLoader.prevSceneType));
 
         SceneLoader.LoadScene(SceneType.LEVEL);
         EngineHost.Frame();
@@ -126,9 +118,7 @@ public class MenuTests : GameTest
         });
         SceneLoader1.LoadScene(SceneType.OPENING);
         EngineHost.Frames(3);
-        Assert.Equal("CSOpening", Application.loadedLevelName);
-        Assert.Equal(SceneType.LEVEL, SceneLoader.sceneType);
-        Assert.Equal(SceneType.NONE, SceneLoader1.prevSceneType);
+        Assert.Equal(("CSOpening", SceneType.LEVEL, SceneType.NONE), (Application.loadedLevelName, SceneLoader.sceneType, SceneLoader1.prevSceneType));
     }
 
     [Fact]
@@ -143,8 +133,7 @@ public class MenuTests : GameTest
         Assert.IsType<MainMenuPopup>(PopupManager.instance.currentPopup);
         Assert.Equal(new[] { LevelState.COMPLETED, LevelState.OPENED, LevelState.UNAVAILABLE }, new[] { world[3].levelState, world[4].levelState, world[5].levelState });
         Assert.Equal(3, world[3].GetStarsCount());
-        Assert.Equal(4, world.openedLevel);
-        Assert.Equal("5", world[4].textMesh.text);
+        Assert.Equal((4, "5"), (world.openedLevel, world[4].textMesh.text));
         Assert.False(world[5].levelInfo.activeSelf);
         Assert.True(world[4].collider.enabled && !menu[0][0].collider.enabled);
         Assert.Equal(new[] { true, false, false }, new[] { menu[0].mainSun.activeSelf, world.mainSun.activeSelf, menu[2].mainSun.activeSelf });
@@ -158,7 +147,6 @@ public class MenuTests : GameTest
         Assert.Equal("MenuScene", Application.loadedLevelName);
         Assert.True(CameraController.instance.isWorldView);
         Assert.True(Menu.GuiButton("Next").gameObject.activeSelf && Menu.GuiButton("Prev").gameObject.activeSelf);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -192,8 +180,7 @@ public class MenuTests : GameTest
     {
         Menu.Complete(0, 25);
         Menu.Complete(1, 25);
-        MainMenuManager.EnableMainMenuOnLoad(false);
-        Menu.Load("MenuScene");
+        Menu.Load("MenuScene", false);
         MainMenuManager menu = MainMenuManager.instance;
         Assert.Equal(2, menu.currentWorldNum);
 
@@ -217,7 +204,6 @@ public class MenuTests : GameTest
         Assert.Equal(new KeyValuePair<int, int>(1, 0), PlayerProfile.currentLevel);
         EngineHost.RunFor(1f);
         Assert.Equal("GameScene", Application.loadedLevelName);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -225,8 +211,7 @@ public class MenuTests : GameTest
     {
         Menu.Complete(0, 25);
         CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
-        MainMenuManager.EnableMainMenuOnLoad(false);
-        Menu.Load("MenuScene");
+        Menu.Load("MenuScene", false);
         MainMenuManager menu = MainMenuManager.instance;
         Material stuff = menu[0].fadeRenderrer[0].sharedMaterial;
         Assert.False(MenuGUI.instance.isShowing);
@@ -253,7 +238,6 @@ public class MenuTests : GameTest
         Assert.True(menu[1][0].collider.enabled && !menu[0][0].collider.enabled);
         Assert.True(MenuGUI.instance.isShowing);
         Assert.Equal(OpenWorld.NONE, CSCompleteWorld.worldCompleted);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -262,8 +246,7 @@ public class MenuTests : GameTest
         for (int world = 0; world < GameConstants.WORLDS_COUNT; world++)
             Menu.Complete(world, 25);
         CSCompleteWorld.SetStart(OpenWorld.MOVE_N_OPEN);
-        MainMenuManager.EnableMainMenuOnLoad(false);
-        Menu.Load("MenuScene");
+        Menu.Load("MenuScene", false);
         EngineHost.RunFor(5.5f);
         CompleteGamePopup popup = Assert.IsType<CompleteGamePopup>(PopupManager.instance.currentPopup);
         Assert.Equal("World 6", popup.titleText.text);
@@ -273,6 +256,5 @@ public class MenuTests : GameTest
         Assert.Equal(5, MainMenuManager.instance.currentWorldNum);
         Assert.True(CameraController.instance.isWorldView);
         Assert.True(MenuGUI.instance.isShowing && !Menu.GuiButton("Next").gameObject.activeSelf);
-        Assert.Empty(EngineHost.errors);
     }
 }

@@ -26,8 +26,7 @@ public class PopupManagerTests : GameTest
         Assert.True(wheel == null);
 
         pm.ShowPopup(PopupTypes.LOADING_WHEEL, false);
-        EngineHost.RegisterScene("SceneLoader", () => new GameObject("loader").AddComponent<SceneLoader>());
-        EngineHost.RegisterScene("GameScene", () => { });
+        Scenes.Register();
         SceneLoader.LoadScene(SceneType.LEVEL);
         EngineHost.Frame();
         Assert.False(pm.isPopup);

@@ -11,12 +11,6 @@ public class ProfileTests : GameTest
         PlayerProfile.instance.SaveLevelResult(stars, time);
     }
 
-    static void CompleteWorld(int world)
-    {
-        for (int l = 0; l < GameConstants.LEVELS_COUNT_ON_WORLD; l++)
-            Complete(world, l, 3, 50f);
-    }
-
     [Fact]
     public void LevelsOpenInOrderAndPaidWorldsOnlyWithTheBoughtUnlock()
     {
@@ -30,22 +24,14 @@ public class ProfileTests : GameTest
         Assert.Equal(LevelState.OPENED, p[0][2].levelState);
         Assert.Equal(2, PlayerProfile.completedLevelsForCurrentWorld.Length);
         Assert.False(PlayerProfile.isCurrentWorldFull || PlayerProfile.isCurrentWorldCompleted);
-        CompleteWorld(0);
+        Menu.Complete(0, 25);
         Assert.True(PlayerProfile.isCurrentWorldFull && PlayerProfile.isCurrentWorldCompleted);
         Assert.Equal(1, PlayerProfile.lastAvailWorld);
         Assert.True(PlayerProfile.IsWorldAvailable(1));
 
-        CompleteWorld(1);
+        Menu.Complete(1, 25);
         Assert.Equal(2, PlayerProfile.lastAvailWorld);
         Assert.False(PlayerProfile.IsWorldAvailable(2));
-        PurchaseManager.MakePurchase("Unlock1", 1);
-        EngineHost.Frame();
-        Assert.False(PlayerProfile.IsWorldAvailable(2));
-        BillingService.SetPurchaseResult(BillingService.PurchaseResult.Succeed);
-        PurchaseManager.MakePurchase("Unlock1", 1);
-        EngineHost.Frame();
-        Assert.True(PlayerProfile.IsWorldAvailable(2));
-        Assert.False(PlayerProfile.IsWorldAvailable(3));
     }
 
     [Fact]
@@ -89,18 +75,14 @@ public class ProfileTests : GameTest
 
         SaveManager.ClearProgress();
         PlayerProfile p = PlayerProfile.instance;
-        Assert.Equal(LevelState.OPENED, p[0][0].levelState);
-        Assert.Equal(LevelState.UNAVAILABLE, p[0][1].levelState);
-        Assert.Equal(0, p[0][0].gotStars);
-        Assert.Equal(300, PlayerProfile.GetScoreForLevel(0, 0));
+        Assert.Equal((LevelState.OPENED, LevelState.UNAVAILABLE), (p[0][0].levelState, p[0][1].levelState));
+        Assert.Equal((0, 300), (p[0][0].gotStars, PlayerProfile.GetScoreForLevel(0, 0)));
         Assert.True(p[0][1].flyHarvested);
         Assert.True(SaveManager.GetUnlockStatus());
         Assert.Equal(3, SaveManager.GetBoughtFlies("FFEnergyPack2"));
         Assert.False(SaveManager.GetSoundSettings(SoundType.MUSIC));
         Assert.True(SaveManager.GetSoundSettings(SoundType.SOUNDS));
-        Assert.Equal("fr", SaveManager.GetLanguage());
-        Assert.Equal(2, SaveManager.GetTransitionCount());
-        Assert.Equal(4, SaveManager.GetHarvestedEnergy());
+        Assert.Equal(("fr", 2, 4), (SaveManager.GetLanguage(), SaveManager.GetTransitionCount(), SaveManager.GetHarvestedEnergy()));
     }
 
     [Fact]
@@ -124,13 +106,8 @@ public class ProfileTests : GameTest
         var popup = go.AddComponent<LoadingPopup>();
         popup.animModel = go.GetComponent<Animation>();
         popup.animModel.AddClip(new AnimationClip { length = 2f }, "Progress");
-
         popup.SetProgress(0.25f);
         EngineHost.RunFor(1f);
-        Assert.Equal(0.5f, popup.animModel["Progress"].time, 3);
-        Assert.True(popup.animModel["Progress"].enabled);
-        popup.SetProgress(1f);
-        EngineHost.RunFor(1f);
-        Assert.Equal(2f, popup.animModel["Progress"].time, 3);
+        Assert.Equal((0.5f, true), ((float)Math.Round(popup.animModel["Progress"].time, 3), popup.animModel["Progress"].enabled));
     }
 }

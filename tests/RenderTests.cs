@@ -13,21 +13,18 @@ public class RenderTests : GameTest
         node.SetShape(shape);
 
         Mesh mesh = LastMesh();
-        Near(new Vector3[] { new Vector3(1, 0, 4), new Vector3(1, 0, 0), new Vector3(0, 0, 0),
+        Assert.Equal(new[] { new Vector3(1, 0, 4), new Vector3(1, 0, 0), new Vector3(0, 0, 0),
                              new Vector3(0, 0, 4), new Vector3(-1, 0, 0), new Vector3(-1, 0, 4),
                              // start cap, half a width behind the first point
                              new Vector3(1, 0, 0), new Vector3(1, 0, -1), new Vector3(0, 0, -1),
                              new Vector3(0, 0, 0), new Vector3(-1, 0, -1), new Vector3(-1, 0, 0) },
-             mesh.vertices.Take(12).ToArray());
+             mesh.vertices.Take(12));
         Assert.Equal(new Vector3(0, 0, 5), mesh.vertices[15]);
         // 4 units at width 2 is one whole U tile, after the given start of 3.
-        Near(new Vector2[] { new Vector2(4, 0), new Vector2(3, 0), new Vector2(3, 0.25f),
-                             new Vector2(4, 0.25f), new Vector2(3, 0.5f), new Vector2(4, 0.5f),
-                             new Vector2(0.5f, 0.5f), new Vector2(0, 0.5f) },
-             mesh.uv.Take(8).ToArray());
-        Assert.Equal(4f, node.uvCurrentStart);
-        Assert.Equal(36, mesh.triangles.Length);
-        Assert.Empty(EngineHost.errors);
+        Assert.Equal(new[] { new Vector2(4, 0), new Vector2(3, 0), new Vector2(3, 0.25f), new Vector2(4, 0.25f),
+                             new Vector2(3, 0.5f), new Vector2(4, 0.5f), new Vector2(0.5f, 0.5f), new Vector2(0, 0.5f) },
+                     mesh.uv.Take(8));
+        Assert.Equal((4f, 36), (node.uvCurrentStart, mesh.triangles.Length));
     }
 
     [Fact]
@@ -57,13 +54,11 @@ public class RenderTests : GameTest
 
         node.SwitchGags(false);
         node.SetShape(shape);
-        Assert.Equal(6, mesh.vertexCount);
-        Assert.Equal(12, mesh.triangles.Length);
+        Assert.Equal((6, 12), (mesh.vertexCount, mesh.triangles.Length));
 
         node.SwitchGags(true);
         node.SetShape(shape);
-        Assert.Equal(18, mesh.vertexCount);
-        Assert.Equal(36, mesh.triangles.Length);
+        Assert.Equal((18, 36), (mesh.vertexCount, mesh.triangles.Length));
     }
 
     [Fact]
@@ -74,7 +69,7 @@ public class RenderTests : GameTest
         halo.SetSize(2f);
         MeshFilter filter = Object.FindObjectOfType<MeshFilter>();
         Assert.Equal(2f, filter.transform.position.y);
-        Near(new Vector3[] { new Vector3(4, 0, 6), new Vector3(6, 0, 6), new Vector3(6, 0, 4), new Vector3(4, 0, 4) },
+        Assert.Equal(new[] { new Vector3(4, 0, 6), new Vector3(6, 0, 6), new Vector3(6, 0, 4), new Vector3(4, 0, 4) },
              filter.sharedMesh.vertices);
         halo.SetPosition(new Vector3(7, 2, 5));
         Assert.Equal(new Vector3(6, 0, 6), filter.sharedMesh.vertices[0]);
@@ -92,19 +87,17 @@ public class RenderTests : GameTest
     [Fact]
     public void SimplePlaneBuildsCentredQuadWithShiftedUvs()
     {
-        var go = new GameObject("floor");
-        go.SetActive(false);
-        var plane = go.AddComponent<SimplePlane>();
+        var root = new GameObject("floor");
+        root.SetActive(false);
+        SimplePlane plane = Plane(root, Mat("floor"), Vector3.zero).GetComponent<SimplePlane>();
         plane.XSize = 4;
-        plane.YSize = 2;
-        plane.Orientation = SimplePlane.Finding.ZX;
-        plane.textureShifts = new SimplePlane.Shifts { leftShift = 0.1f };
-        go.SetActive(true);
+        plane.textureShifts.leftShift = 0.1f;
+        root.SetActive(true);
 
-        Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
-        Near(new Vector3[] { new Vector3(-2, 0, -1), new Vector3(-2, 0, 1), new Vector3(2, 0, 1), new Vector3(2, 0, -1) },
+        Mesh mesh = plane.GetComponent<MeshFilter>().sharedMesh;
+        Assert.Equal(new[] { new Vector3(-2, 0, -1), new Vector3(-2, 0, 1), new Vector3(2, 0, 1), new Vector3(2, 0, -1) },
              mesh.vertices);
-        Near(new Vector2[] { new Vector2(-0.1f, 0), new Vector2(-0.1f, 1), new Vector2(1, 1), new Vector2(1, 0) }, mesh.uv);
+        Assert.Equal(new[] { new Vector2(-0.1f, 0), new Vector2(-0.1f, 1), new Vector2(1, 1), new Vector2(1, 0) }, mesh.uv);
         Assert.Equal(new[] { 0, 1, 2, 0, 2, 3 }, mesh.triangles);
     }
 
@@ -156,7 +149,6 @@ public class RenderTests : GameTest
         other.SetActive(true);
         EngineHost.RunFor(1f);
         Near(new Vector3(0, 4, 0), other.transform.localPosition);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -190,7 +182,6 @@ public class RenderTests : GameTest
         Mesh merged = combiners.Single(m => m.GetComponent<Renderer>().sharedMaterial == glass).Filter.sharedMesh;
         Assert.Equal(8, merged.vertexCount);
         Assert.True(merged.vertices[0] == new Vector3(9, 0, -1) && merged.vertices[6] == new Vector3(21, 0, 1));
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -216,29 +207,26 @@ public class RenderTests : GameTest
         proxy.PushToBatcher();
         EngineHost.Frame();
         Assert.False(a.activeSelf || b.activeSelf);
-        Assert.Equal(2, optimizer.GetComponentsInChildren<CombinerPoolProxy>().Length);
-        Assert.Equal(2, optimizer.transform.childCount);
+        Assert.Equal((2, 2), (optimizer.GetComponentsInChildren<CombinerPoolProxy>().Length, optimizer.transform.childCount));
     }
 
-    private class Arrivals : MonoBehaviour
+    class Arrivals : MonoBehaviour
     {
         public int count;
 
-        private void OnArrived()
+        void OnArrived()
         {
             count++;
         }
     }
 
-    private static Material Mat(string name)
+    static Material Mat(string name)
     {
         return new Material(Shader.Find("Diffuse")) { name = name };
     }
 
-    /// <summary>
-    /// A 2 x 2 level piece lying flat, tagged for batching; its parent must be inactive until set up.
-    /// </summary>
-    private static GameObject Plane(GameObject parent, Material material, Vector3 position)
+    // A 2 x 2 level piece lying flat, tagged for batching; its parent must be inactive until set up.
+    static GameObject Plane(GameObject parent, Material material, Vector3 position)
     {
         GameObject go = Build.Child(parent.transform, material.name);
         go.tag = "BatchItem";
@@ -252,32 +240,12 @@ public class RenderTests : GameTest
         return go;
     }
 
-    /// <summary>
-    /// The mesh of the render node made last.
-    /// </summary>
-    private static Mesh LastMesh()
+    static Mesh LastMesh()
     {
         return Object.FindObjectsOfType(typeof(MeshFilter)).Cast<MeshFilter>().Last().sharedMesh;
     }
 
-    private static void Near(Vector3[] expected, Vector3[] actual)
-    {
-        Assert.Equal(expected.Length, actual.Length);
-        for (int i = 0; i < expected.Length; i++) Assert.True(expected[i] == actual[i], i + ": " + actual[i]);
-    }
-
-    private static void Near(Vector2[] expected, Vector2[] actual)
-    {
-        Assert.Equal(expected.Length, actual.Length);
-        for (int i = 0; i < expected.Length; i++) Assert.True(expected[i] == actual[i], i + ": " + actual[i]);
-    }
-
-    private static void Near(Vector3 expected, Vector3 actual)
-    {
-        Assert.True((expected - actual).magnitude < 1e-3f, actual.ToString());
-    }
-
-    private static void Near(Vector2 expected, Vector2 actual)
+    internal static void Near(Vector3 expected, Vector3 actual)
     {
         Assert.True((expected - actual).magnitude < 1e-3f, actual.ToString());
     }

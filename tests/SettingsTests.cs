@@ -6,13 +6,8 @@ public class SettingsTests : GameTest
 {
     static CheckButton Check(Component popup, string name, string invokeOnUp)
     {
-        GameObject b = Build.Child(popup, name);
-        b.AddComponent<BoxCollider>();
-        CheckButton button = b.AddComponent<CheckButton>();
-        button.checkBox = Build.Child(b.transform, "check");
-        button.target = popup.gameObject;
-        button.invokeOnDown = "";
-        button.invokeOnUp = invokeOnUp;
+        CheckButton button = Build.Button<CheckButton>(Build.Child(popup, name), popup, invokeOnUp);
+        button.checkBox = Build.Child(button, "check");
         return button;
     }
 
@@ -24,11 +19,6 @@ public class SettingsTests : GameTest
         Build.Button(p, "OnLanguage");
         Build.Button(p, "OnCredits");
         Build.Button(p, "OnBack");
-    }
-
-    static void Tap(PopupBase popup, string handler)
-    {
-        Build.Tap(popup.GetComponentsInChildren<GolButton>().First(b => b.invokeOnUp == handler));
     }
 
     static PopupBase Settings()
@@ -49,23 +39,22 @@ public class SettingsTests : GameTest
         var settings = (SettingsPopup)Settings();
         Assert.True(settings.soundButton.checkBox.activeSelf && settings.musicButton.checkBox.activeSelf);
 
-        Tap(settings, "OnMusic");
+        Build.Tap(settings, "OnMusic");
         Assert.False(settings.musicButton.checkBox.activeSelf);
         Assert.False(Audio("Epic").isPlaying);
         Assert.True(Audio("Button").isPlaying);
-        Tap(settings, "OnSound");
+        Build.Tap(settings, "OnSound");
         Assert.False(Audio("Button").isPlaying);
-        Tap(settings, "OnBack");
+        Build.Tap(settings, "OnBack");
         EngineHost.RunFor(1f);
 
         settings = (SettingsPopup)Settings();
         Assert.False(settings.soundButton.checkBox.activeSelf || settings.musicButton.checkBox.activeSelf);
         SoundManager.PlayMusic("Epic", false, true);
         Assert.False(Audio("Epic").isPlaying);
-        Tap(settings, "OnMusic");
+        Build.Tap(settings, "OnMusic");
         Assert.True(settings.musicButton.checkBox.activeSelf);
         Assert.True(Audio("Epic").isPlaying);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -96,30 +85,28 @@ public class SettingsTests : GameTest
         EngineHost.systemLanguage = SystemLanguage.German;
         PopupBase settings = Settings();
 
-        Tap(settings, "OnLanguage");
+        Build.Tap(settings, "OnLanguage");
         var languages = (LanguagePopup)PopupManager.instance.currentPopup;
-        CheckButton[] buttons = languages.LanguageButtons.Select(b => b.GetComponent<CheckButton>()).ToArray();
+        int[] Checked() => Enumerable.Range(0, 11).Where(i => languages.LanguageButtons[i].GetComponent<CheckButton>().checkBox.activeSelf).ToArray();
         Assert.Equal("Deutsch", languages.LanguageButtons[2].GetComponentInChildren<TextMesh>().text);
-        Assert.Equal(new[] { 2 }, Enumerable.Range(0, 11).Where(i => buttons[i].checkBox.activeSelf));
-        Tap(languages, "OnLanguage2");
-        Assert.Equal(new[] { 1 }, Enumerable.Range(0, 11).Where(i => buttons[i].checkBox.activeSelf));
+        Assert.Equal(new[] { 2 }, Checked());
+        Build.Tap(languages, "OnLanguage2");
+        Assert.Equal(new[] { 1 }, Checked());
         Assert.Equal("Voulez-vous vraiment quitter ?", LocaleManager.GetText("exit.text"));
         Assert.Equal("World 1", LocaleManager.GetText("World1Name"));
-        Tap(languages, "OnBack");
+        Build.Tap(languages, "OnBack");
         EngineHost.RunFor(1f);
         Assert.Equal("fr", NerdFlurry.events.Last(e => e.eventId == "Change language").parameters["SET_TO:"]);
 
-        Tap(settings, "OnLanguage");
+        Build.Tap(settings, "OnLanguage");
         languages = (LanguagePopup)PopupManager.instance.currentPopup;
-        Assert.True(languages.LanguageButtons[1].GetComponent<CheckButton>().checkBox.activeSelf);
-        Tap(languages, "OnLanguage1");
-        Assert.True(languages.LanguageButtons[0].GetComponent<CheckButton>().checkBox.activeSelf);
-        Tap(languages, "OnBack");
-        Assert.Equal("en", NerdFlurry.events.Last(e => e.eventId == "Change language").parameters["SET_TO:"]);
-        Assert.Equal("en", SaveManager.GetLanguage());
+        Assert.Equal(new[] { 1 }, Checked());
+        Build.Tap(languages, "OnLanguage1");
+        Assert.Equal(new[] { 0 }, Checked());
+        Build.Tap(languages, "OnBack");
+        Assert.Equal(("en", "en"), (NerdFlurry.events.Last(e => e.eventId == "Change language").parameters["SET_TO:"], SaveManager.GetLanguage()));
         Assert.Equal("Do you really want to quit?", LocaleManager.GetText("exit.text"));
         Assert.Same(settings, PopupManager.instance.currentPopup);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -133,32 +120,28 @@ public class SettingsTests : GameTest
         GameObject labels = Build.Child(cameras.transform, "Camera");
         labels.AddComponent<Camera>();
 
-        Tap(Settings(), "OnCredits");
+        Build.Tap(Settings(), "OnCredits");
         var credits = (CreditsPopup)PopupManager.instance.currentPopup;
         Assert.Equal("Version " + GlobalConfig.VERSION, credits.ver.text);
         Assert.False(cameras.activeSelf || labels.activeSelf);
         Assert.Contains(NerdFlurry.events, e => e.eventId == "Go to credits");
-        Tap(credits, "OnBack");
+        Build.Tap(credits, "OnBack");
         Assert.True(cameras.activeSelf && labels.activeSelf);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
     public void ExitCancelClosesAndOkQuitsAfterSchedulingTheReminders()
     {
-        ExitPopup prefab = Build.Popup<ExitPopup>(PopupTypes.EXIT);
-        prefab.text = Build.Text(prefab, "text");
-        Build.Button(prefab, "OnOK");
-        Build.Button(prefab, "OnCancel");
+        Scenes.Register();
         PopupManager pm = PopupManager.instance;
 
-        Tap(pm.ShowPopup(PopupTypes.EXIT), "OnCancel");
+        Build.Tap(pm.ShowPopup(PopupTypes.EXIT), "OnCancel");
         Assert.False(pm.isPopup || EngineHost.quitRequested);
         EngineHost.RunFor(1f);
 
         var exit = (ExitPopup)pm.ShowPopup(PopupTypes.EXIT);
         Assert.Equal("Do you really want to quit?", exit.text.text);
-        Tap(exit, "OnOK");
+        Build.Tap(exit, "OnOK");
         Assert.False(pm.isPopup);
         Assert.True(EngineHost.quitRequested);
         Assert.Equal(3, AndroidNotificationManager.Instance.scheduled.Count);

@@ -5,13 +5,6 @@ using Xunit;
 
 public class ShopTests : GameTest
 {
-    static readonly Dictionary<string, string> Prices = new Dictionary<string, string> {
-        {"Unlock1", "$2.99"}, {"FFEnergyPack1", "$0.99"}, {"FFEnergyPack2", "$1.99"}, {"FFEnergyPack3", "$3.99"}, {"FFEnergyPack4", "$7.99"}
-    };
-
-    /// <summary>
-    /// The popups that the shop and the main menu open: fail, loading wheel, unlock, shop, main menu.
-    /// </summary>
     internal static void BuildShopPopups()
     {
         FailPopup fail = Build.Popup<FailPopup>(PopupTypes.FAIL);
@@ -24,7 +17,6 @@ public class ShopTests : GameTest
         buy.buttonText = Build.Text(buy, "buttonText");
         buy.title = Build.Text(buy, "title");
         Build.Button(buy, "OnDonate");
-        Build.Button(buy, "OnClose");
 
         FireflyPopup shop = Build.Popup<FireflyPopup>(PopupTypes.FIREFLY);
         shop.prices = Enumerable.Range(1, 4).Select(i => Build.Text(shop, "price" + i)).ToArray();
@@ -39,94 +31,52 @@ public class ShopTests : GameTest
             Build.Button(menu, handler);
     }
 
-    internal static void TapButton(PopupBase popup, string handler)
-    {
-        Build.Tap(popup.GetComponentsInChildren<GolButton>().First(b => b.invokeOnUp == handler));
-    }
-
     static string Title(PopupBase failPopup)
     {
         return ((FailPopup)failPopup).titleText.text;
-    }
-
-    static void MakeWorldsFull(int count)
-    {
-        for (int w = 0; w < count; w++)
-            for (int l = 0; l < GameConstants.LEVELS_COUNT_ON_WORLD; l++)
-                SaveManager.SaveLevelCompleteness(w, l, LevelState.COMPLETED);
-    }
-
-    [Fact]
-    public void UnlockWithTheStoreUnpaidFailsAndKeepsThePaidWorldLocked()
-    {
-        BuildShopPopups();
-        MakeWorldsFull(2);
-        PopupManager pm = PopupManager.instance;
-
-        BuyPopup buy = (BuyPopup)pm.ShowPopup(PopupTypes.UNLOCK);
-        Assert.Equal("Unlock all worlds for ???", buy.buttonText.text);
-        TapButton(buy, "OnDonate");
-        Assert.IsType<LoadingWheelPopup>(pm.currentPopup);
-        EngineHost.Frame();
-
-        Assert.Equal("Google Play is not available.", Title(pm.currentPopup));
-        Assert.False(PlayerProfile.IsWorldAvailable(2));
-        EngineHost.RunFor(1f);
-        Assert.Null(Object.FindObjectOfType<LoadingWheelPopup>());
-        Assert.Equal(new[] { "Try to purchase item from", "Item purchase Failed" }, NerdFlurry.events.Select(e => e.eventId).Skip(NerdFlurry.events.Count - 2));
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
     public void UnlockCancelledClosesTheWheelAndDoneUnlocks()
     {
         BuildShopPopups();
-        MakeWorldsFull(2);
+        Menu.Complete(0, 25);
+        Menu.Complete(1, 25);
         PopupManager pm = PopupManager.instance;
         BuyPopup buy = (BuyPopup)pm.ShowPopup(PopupTypes.UNLOCK);
+        Assert.Equal("Unlock all worlds for ???", buy.buttonText.text);
+
+        // Unpaid, it fails.
+        Build.Tap(buy, "OnDonate");
+        Assert.IsType<LoadingWheelPopup>(pm.currentPopup);
+        EngineHost.Frame();
+        Assert.Equal("Google Play is not available.", Title(pm.currentPopup));
+        Assert.Equal(new[] { "Try to purchase item from", "Item purchase Failed" }, NerdFlurry.events.Select(e => e.eventId).Skip(NerdFlurry.events.Count - 2));
+        Build.Tap(pm.currentPopup, "OnOK");
 
         BillingService.SetPurchaseResult(BillingService.PurchaseResult.Cancel);
-        TapButton(buy, "OnDonate");
+        Build.Tap(buy, "OnDonate");
         EngineHost.Frame();
         Assert.Same(buy, pm.currentPopup);
         Assert.False(PlayerProfile.IsWorldAvailable(2));
+        Assert.Contains(NerdFlurry.events, e => e.eventId == "Item purchase Cancelled");
 
         BillingService.SetPurchaseResult(BillingService.PurchaseResult.Succeed);
-        TapButton(buy, "OnDonate");
+        Build.Tap(buy, "OnDonate");
         EngineHost.Frame();
         Assert.Same(buy, pm.currentPopup);
         Assert.True(PlayerProfile.IsWorldAvailable(2));
         Assert.False(PlayerProfile.IsWorldAvailable(3));
-        Assert.Contains(NerdFlurry.events, e => e.eventId == "Item purchase Cancelled");
         Assert.Contains(NerdFlurry.events, e => e.eventId == "Unlock1 Successful");
         EngineHost.RunFor(1f);
         Assert.Null(Object.FindObjectOfType<LoadingWheelPopup>());
-        Assert.Empty(EngineHost.errors);
-    }
-
-    [Fact]
-    public void ShopShowsErrorOrSavedPricesAndAFailPopupWhenTheStoreCannotBeReached()
-    {
-        BuildShopPopups();
-        SaveManager.SavePrice("FFEnergyPack3", "$3.99");
-        PopupManager pm = PopupManager.instance;
-
-        FireflyPopup shop = (FireflyPopup)pm.ShowPopup(PopupTypes.FIREFLY);
-        Assert.All(shop.loadingWheels, w => Assert.True(w.activeSelf));
-        EngineHost.Frame();
-
-        Assert.Equal(new[] { "#ERROR#", "#ERROR#", "$3.99", "#ERROR#" }, shop.prices.Select(p => p.text));
-        Assert.All(shop.loadingWheels, w => Assert.False(w.activeSelf));
-        Assert.Equal("Google Play is not available.", Title(pm.currentPopup));
-        Assert.False(PurchaseManager.isProductListReceived);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
     public void ShopLoadsPricesAndABoughtPackAddsEnergyToTheMenuCounter()
     {
         BuildShopPopups();
-        BillingService.SetProducts(Prices);
+        SaveManager.SavePrice("FFEnergyPack3", "$3.99");
         PopupManager pm = PopupManager.instance;
         MainMenuPopup menu = (MainMenuPopup)pm.ShowPopup(PopupTypes.MAIN_MENU);
         Assert.Equal("0", menu.counterFF.text);
@@ -136,27 +86,40 @@ public class ShopTests : GameTest
         menu = (MainMenuPopup)pm.ShowPopup(PopupTypes.MAIN_MENU);
         Assert.True(menu.fireflyButton.activeSelf);
 
-        TapButton(menu, "OnFirefly");
+        // Unreached, the store leaves errors or the saved prices.
+        Build.Tap(menu, "OnFirefly");
         FireflyPopup shop = (FireflyPopup)pm.currentPopup;
+        Assert.All(shop.loadingWheels, w => Assert.True(w.activeSelf));
+        EngineHost.Frame();
+        Assert.Equal(new[] { "#ERROR#", "#ERROR#", "$3.99", "#ERROR#" }, shop.prices.Select(p => p.text));
+        Assert.All(shop.loadingWheels, w => Assert.False(w.activeSelf));
+        Assert.Equal("Google Play is not available.", Title(pm.currentPopup));
+        Assert.False(PurchaseManager.isProductListReceived);
+        Build.Tap(pm.currentPopup, "OnOK");
+        Build.Tap(shop, "OnBack");
+
+        BillingService.SetProducts(new Dictionary<string, string> {
+            {"Unlock1", "$2.99"}, {"FFEnergyPack1", "$0.99"}, {"FFEnergyPack2", "$1.99"}, {"FFEnergyPack3", "$3.99"}, {"FFEnergyPack4", "$7.99"}
+        });
+        Build.Tap(menu, "OnFirefly");
+        shop = (FireflyPopup)pm.currentPopup;
         EngineHost.Frame();
         Assert.Equal(new[] { "$0.99", "$1.99", "$3.99", "$7.99" }, shop.prices.Select(p => p.text));
         Assert.Equal("$2.99", SaveManager.GetPrice("Unlock1"));
 
-        TapButton(shop, "OnProduct2");
+        Build.Tap(shop, "OnProduct2");
         EngineHost.Frame();
         Assert.Equal("Google Play is not available.", Title(pm.currentPopup));
-        TapButton(pm.currentPopup, "OnOK");
+        Build.Tap(pm.currentPopup, "OnOK");
         Assert.Equal(0, FireflyManager.instance.energy);
 
         BillingService.SetPurchaseResult(BillingService.PurchaseResult.Succeed);
-        TapButton(shop, "OnProduct2");
+        Build.Tap(shop, "OnProduct2");
         EngineHost.Frame();
-        TapButton(shop, "OnProduct2");
+        Build.Tap(shop, "OnProduct2");
         EngineHost.Frame();
         Assert.Same(shop, pm.currentPopup);
-        Assert.Equal(2, SaveManager.GetBoughtFlies("FFEnergyPack2"));
-        Assert.Equal("50", menu.counterFF.text);
-        Assert.Empty(EngineHost.errors);
+        Assert.Equal((2, "50"), (SaveManager.GetBoughtFlies("FFEnergyPack2"), menu.counterFF.text));
     }
 
     [Fact]
@@ -168,34 +131,33 @@ public class ShopTests : GameTest
         PopupManager pm = PopupManager.instance;
         PopupBase menu = pm.ShowPopup(PopupTypes.MAIN_MENU);
 
-        TapButton(menu, "OnSettings");
+        Build.Tap(menu, "OnSettings");
         Assert.Equal("SETTINGS(Clone)", pm.currentPopup.name);
         pm.HideCurrentPopup();
-        TapButton(menu, "OnGameCenter");
+        Build.Tap(menu, "OnGameCenter");
         Assert.Equal("ACHIEVMENTS(Clone)", pm.currentPopup.name);
         pm.HideCurrentPopup();
 
-        TapButton(menu, "OnElnodor");
-        TapButton(menu, "OnFacebook");
-        TapButton(menu, "OnTwitter");
+        Build.Tap(menu, "OnElnodor");
+        Build.Tap(menu, "OnFacebook");
+        Build.Tap(menu, "OnTwitter");
         EngineHost.installedPackages.Add("com.facebook.katana");
         EngineHost.installedPackages.Add("com.twitter.android");
-        TapButton(menu, "OnFacebook");
-        TapButton(menu, "OnTwitter");
+        Build.Tap(menu, "OnFacebook");
+        Build.Tap(menu, "OnTwitter");
         Assert.Equal(new[] { GlobalConfig.ELNODOR_URL, "https://www.facebook.com/examplestudio", "https://mobile.twitter.com/ExampleStudio",
             "fb://page/YOUR_FACEBOOK_PAGE_ID", "twitter://user?screen_name=ExampleStudio" }, EngineHost.openedUrls);
 
         EngineHost.internetReachability = NetworkReachability.NotReachable;
-        TapButton(menu, "OnElnodor");
+        Build.Tap(menu, "OnElnodor");
         Assert.Equal("No internet connection.", Title(pm.currentPopup));
         pm.HideCurrentPopup();
-        TapButton(menu, "OnFacebook");
+        Build.Tap(menu, "OnFacebook");
         Assert.Equal("Facebook is not available.", Title(pm.currentPopup));
         pm.HideCurrentPopup();
-        TapButton(menu, "OnTwitter");
+        Build.Tap(menu, "OnTwitter");
         Assert.Equal("Twitter is not available.", Title(pm.currentPopup));
         Assert.Equal(5, EngineHost.openedUrls.Count);
-        Assert.Empty(EngineHost.errors);
     }
 
     [Fact]
@@ -208,16 +170,15 @@ public class ShopTests : GameTest
             {FailPopupTypes.FB, "Facebook is not available."}, {FailPopupTypes.TWITTER, "Twitter is not available."},
             {FailPopupTypes.G_P, "Google+ is not available."}, {FailPopupTypes.PAY, "title"}, {FailPopupTypes.BUY, "title"}
         };
-        foreach (KeyValuePair<FailPopupTypes, string> t in titles)
+        foreach (var t in titles)
         {
             PopupBase fail = pm.ShowFailPopup(t.Key);
             Assert.Equal(t.Value, Title(fail));
-            TapButton(fail, "OnOK");
+            Build.Tap(fail, "OnOK");
             Assert.False(pm.isPopup);
         }
 
-        GameObject gui = new GameObject("gui");
-        gui.AddComponent<GameGUI>();
+        GameObject gui = new GameObject("gui", typeof(GameGUI));
         PopupBase wheel = pm.ShowPopup(PopupTypes.LOADING_WHEEL);
         Assert.False(gui.activeSelf);
         PopupBase upper = pm.ShowPopup(PopupTypes.LOADING_WHEEL);
@@ -225,6 +186,5 @@ public class ShopTests : GameTest
         Assert.False(gui.activeSelf);
         pm.HidePopup(wheel);
         Assert.True(gui.activeSelf);
-        Assert.Empty(EngineHost.errors);
     }
 }
