@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The first scene's start: sets the app up, stays for the whole run to pass pause and quit on to
-/// the managers, and loads the opening scene.
+/// The first scene's start: sets the app up, stays for the whole run to pass scene loads, pause and
+/// quit on to the managers, and loads the opening scene.
 /// </summary>
 public class GameStart : MonoBehaviour
 {
@@ -15,6 +15,11 @@ public class GameStart : MonoBehaviour
         AnalyticsManager.SetUp();
         NotificationManager.SetUp();
         SceneLoader.LoadScene(SceneType.OPENING);
+    }
+
+    void OnLevelWasLoaded(int level)
+    {
+        AnalyticsManager.OnLevelLoaded(level);
     }
 
     void OnApplicationPause(bool pause)

@@ -56,9 +56,15 @@ public class MenuTests : GameTest
         var events = new List<string>();
         SceneLoader.StartScene_Event += (cur, prev) => events.Add("before " + cur + " from " + prev);
         SceneLoader.StartScene2_Event += (cur, prev) => events.Add("load " + cur);
+        // Started offline, analytics set up on the first scene load that finds the network.
+        EngineHost.internetReachability = NetworkReachability.NotReachable;
         Menu.Load("Start");
+        EngineHost.Frame();
+        Assert.Empty(NerdFlurry.events);
+        EngineHost.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         EngineHost.RunFor(1f);
         Assert.Equal(("CSOpening", HardwareLevel.LEVEL_0), (Application.loadedLevelName, Platform.hardwareLevel));
+        Assert.Contains(NerdFlurry.events, e => e.eventId == "LaunchGame");
         Assert.IsType<MainMenuPopup>(PopupManager.instance.currentPopup);
 
         CSOpenCutscene cutscene = CSOpenCutscene.instance;

@@ -107,6 +107,9 @@ namespace UnityEngine
             Application.loadedLevelName = name;
             try { build(); }
             catch (Exception e) { Debug.LogException(e); }
+            // The scene's index is its place in the registration order, as in the player's build list.
+            int index = new List<string>(_scenes.Keys).IndexOf(name);
+            foreach (MonoBehaviour mb in Receivers()) Messages.Send(mb, "OnLevelWasLoaded", index);
         }
 
         // Application.LoadLevel and the async loads: the load happens at the end of the current frame.
