@@ -47,16 +47,7 @@ namespace UnityEngine
         // Everything back to a fresh start: objects (DontDestroyOnLoad ones too) go without messages.
         public static void Reset()
         {
-            foreach (GameObject go in objects)
-            {
-                go.destroyed = true;
-                foreach (Component c in go.components)
-                {
-                    c.destroyed = true;
-                    MonoBehaviour mb = c as MonoBehaviour;
-                    if (mb != null) mb.StopAllCoroutines();
-                }
-            }
+            foreach (GameObject go in objects) MarkDestroyed(go);
             objects.Clear();
             behaviours.Clear();
             resources.Clear();
@@ -198,6 +189,18 @@ namespace UnityEngine
             foreach (MonoBehaviour mb in Receivers()) Messages.Send(mb, "OnApplicationQuit");
         }
 
+        // The object and its components count as destroyed; their coroutines stop.
+        static void MarkDestroyed(GameObject go)
+        {
+            go.destroyed = true;
+            foreach (Component c in go.components)
+            {
+                c.destroyed = true;
+                MonoBehaviour mb = c as MonoBehaviour;
+                if (mb != null) mb.StopAllCoroutines();
+            }
+        }
+
         static List<MonoBehaviour> Receivers()
         {
             var list = new List<MonoBehaviour>();
@@ -236,16 +239,7 @@ namespace UnityEngine
                             SendDestroy(c as MonoBehaviour);
                 }
                 go.transform.Unlink();
-                foreach (GameObject g in below)
-                {
-                    g.destroyed = true;
-                    foreach (Component c in g.components)
-                    {
-                        c.destroyed = true;
-                        MonoBehaviour mb = c as MonoBehaviour;
-                        if (mb != null) mb.StopAllCoroutines();
-                    }
-                }
+                foreach (GameObject g in below) MarkDestroyed(g);
             }
             else if (component != null)
             {
