@@ -27,11 +27,7 @@ public static class Program
         Tap(Popup("MAIN_MENU").Find("Play"));
         Show("Play starts the opening cutscene");
         EngineHost.RunFor(Scenes.CUTSCENE_LENGTH + 1f);
-        Show("The cutscene has run: the menu scene shows the level selection");
-
-        Tap(GameObject.Find("gui_camera").transform.Find("Next"));
-        Tap(GameObject.Find("gui_camera").transform.Find("Next"));
-        Show("Next twice: the camera moves to world 3");
+        Show("The cutscene has run: the menu scene opens on world 3, the last world open");
 
         Tap(Level(2, 0));
         Show("Tapping level 1 of world 3, a world not bought");

@@ -53,7 +53,7 @@ public static partial class Scenes
         flight.clip = new AnimationClip { name = "flight", length = CUTSCENE_LENGTH };
         GameObject cs = Root("cutscene");
         cs.AddComponent<CSOpenCutscene>().cam = cam;
-        Activate(cam, Root("input", typeof(InputManager)), cs);
+        Activate(cam, Root("input", typeof(InputManager)), Root("achievements", typeof(AchManager)), cs);
     }
 
     static void BuildMenu()

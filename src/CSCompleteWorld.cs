@@ -45,7 +45,8 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld> {
 
     /// <summary>
     /// Clears the pending state first so the sequence runs only once. A negative time means no
-    /// delay. On the last world the camera stays put and input and GUI come back straight away.
+    /// delay. On the last world the camera stays put and its levels, the suns in view, input and GUI
+    /// come back straight away.
     /// </summary>
     public void MoveToWorld(float time = -1.0f) {
         worldCompleted = OpenWorld.NONE;
@@ -54,6 +55,8 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld> {
             MainMenuManager.instance.SetCurrentWorld(MainMenuManager.instance.currentWorldNum + 1);
             StartCoroutine(Move(time));
         } else {
+            MainMenuManager.instance.currentWorld.SwitchLevelsOn();
+            MainMenuManager.instance.SwitchWorldsParticles();
             CameraController.instance.SetUp(false);
             InputManager.instance.SetEnable(true);
             MenuGUI.instance.Show();

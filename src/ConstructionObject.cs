@@ -28,7 +28,7 @@ public class ConstructionObject : BeamReciever, IGestalt {
         _haloProxy.Deactivate_Event += DeactivateHandler;
         _controlProxy.ActivateControl_Event += SelectHandler;
         _controlProxy.DeactivateControl_Event += DeselectHandler;
-        SingleScript<InputManager>.instance.TouchMoved_Event += HalosUpdate;
+        _controlProxy.TouchMoved_Event += HalosUpdate;
     }
 
     protected override void LateConstructObject() {

@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The first scene's start: sets the app up, stays for the whole run to pass scene loads, pause and
-/// quit on to the managers, and loads the opening scene.
+/// The first scene's start: sets the app up, asks the store for its products once, stays for the
+/// whole run to pass scene loads, pause and quit on to the managers, and loads the opening scene.
 /// </summary>
 public class GameStart : MonoBehaviour
 {
@@ -14,6 +14,7 @@ public class GameStart : MonoBehaviour
             Platform.hardwareLevel = SaveManager.GetQuality();
         AnalyticsManager.SetUp();
         NotificationManager.SetUp();
+        PurchaseManager.LoadProducts();
         SceneLoader.LoadScene(SceneType.OPENING);
     }
 

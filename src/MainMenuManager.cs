@@ -79,9 +79,9 @@ public class MainMenuManager : SingleScript<MainMenuManager>
 		
 		if(CSCompleteWorld.worldCompleted == OpenWorld.NONE)
 		{
-			// On a first entry, with no previous scene, start at the first level of the last
+			// On a first entry, straight from the opening, start at the first level of the last
 			// available world.
-			if(SceneLoader.prevSceneType == SceneType.NONE)
+			if(SceneLoader.prevSceneType == SceneType.OPENING)
 			{
                 NonScriptableSingleton<PlayerProfile>.instance.SetCurrentLevel(PlayerProfile.lastAvailWorld, 0);
             }

@@ -50,13 +50,14 @@ public class PopupBase : CustomBehaviour
 
     /// <summary>
     /// Stops the popup's buttons while another popup lies over it: their colliders no longer take
-    /// touches.
+    /// touches. Each call adds to the stopped ones, so EnableStuff gives back all of them.
     /// </summary>
     public void DisableStuff()
     {
-        _stoppedColliders = GetComponentsInChildren<Collider>().Where(c => c.enabled).ToArray();
-        foreach (Collider c in _stoppedColliders)
+        Collider[] enabled = GetComponentsInChildren<Collider>().Where(c => c.enabled).ToArray();
+        foreach (Collider c in enabled)
             c.enabled = false;
+        _stoppedColliders = _stoppedColliders.Concat(enabled).ToArray();
     }
 
     public void EnableStuff()

@@ -18,7 +18,7 @@ public class AchievementTests : GameTest
         return icon;
     }
 
-    static void BuildAchievementPopups()
+    internal static void BuildAchievementPopups()
     {
         ShopTests.BuildShopPopups();
         AchievmentsPopup list = Build.Popup<AchievmentsPopup>(PopupTypes.ACHIEVMENTS);

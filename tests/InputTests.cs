@@ -70,6 +70,8 @@ public class InputTests : GameTest
         Assert.True(CSOpenCutscene.instance.cam.activeSelf);
 
         MainMenuManager.EnableMainMenuOnLoad(false);
+        SceneLoader.LoadScene(SceneType.LEVEL);
+        EngineHost.RunFor(0.5f);
         SceneLoader.LoadScene(SceneType.MENU);
         EngineHost.RunFor(0.5f);
         Assert.False(CameraController.instance.isWorldView);

@@ -10,7 +10,15 @@ static class Menu
     {
         MainMenuManager.EnableMainMenuOnLoad(mainMenu);
         Scenes.Register();
-        EngineHost.LoadScene(scene);
+        if (scene != "MenuScene")
+            EngineHost.LoadScene(scene);
+        else
+        {
+            // As after the start, the menu's first entry comes from the opening.
+            SceneLoader.LoadScene(SceneType.OPENING);
+            SceneLoader.LoadScene(SceneType.MENU);
+            EngineHost.Frames(3);
+        }
         EngineHost.Frame();
     }
 
@@ -53,6 +61,7 @@ public class MenuTests : GameTest
     public void TheStartOpensOnTheMainMenuAndPlayRunsTheCutsceneIntoLevelSelection()
     {
         SaveManager.SaveQuality(HardwareLevel.LEVEL_0);
+        Menu.Complete(0, 25);
         var events = new List<string>();
         SceneLoader.StartScene_Event += (cur, prev) => events.Add("before " + cur + " from " + prev);
         SceneLoader.StartScene2_Event += (cur, prev) => events.Add("load " + cur);
@@ -66,6 +75,12 @@ public class MenuTests : GameTest
         Assert.Equal(("CSOpening", HardwareLevel.LEVEL_0), (Application.loadedLevelName, Platform.hardwareLevel));
         Assert.Contains(NerdFlurry.events, e => e.eventId == "LaunchGame");
         Assert.IsType<MainMenuPopup>(PopupManager.instance.currentPopup);
+        // The opening's main menu opens the achievements list.
+        AchievementTests.BuildAchievementPopups();
+        PopupManager.instance.currentPopup.SendMessage("OnGameCenter", SendMessageOptions.RequireReceiver);
+        Assert.Equal(17, Assert.IsType<AchievmentsPopup>(PopupManager.instance.currentPopup).parent.childCount);
+        PopupManager.instance.HideCurrentPopup();
+        EngineHost.RunFor(0.5f);
 
         CSOpenCutscene cutscene = CSOpenCutscene.instance;
         Menu.Tap(PopupManager.instance.currentPopup.transform.Find("Play"));
@@ -74,7 +89,7 @@ public class MenuTests : GameTest
         Assert.Equal("CSOpening", Application.loadedLevelName);
         EngineHost.RunFor(1.5f);
         Assert.True(cutscene.isFinished);
-        Assert.Equal("MenuScene", Application.loadedLevelName);
+        Assert.Equal(("MenuScene", 1), (Application.loadedLevelName, MainMenuManager.instance.currentWorldNum));
         Assert.True(MenuGUI.instance.isShowing);
         Assert.False(PopupManager.instance.isPopup);
         Assert.True(MainMenuManager.instance[0].qHelper.presets[0].activeSelf);
@@ -259,8 +274,17 @@ public class MenuTests : GameTest
         Assert.Contains(AchManager.instance.doneAchievements, a => a.name == "AchGameCompleted");
 
         Menu.Tap(popup.transform.Find("OK"));
-        Assert.Equal(5, MainMenuManager.instance.currentWorldNum);
+        MainMenuManager menu = MainMenuManager.instance;
+        Assert.Equal(5, menu.currentWorldNum);
         Assert.True(CameraController.instance.isWorldView);
         Assert.True(MenuGUI.instance.isShowing && !Menu.GuiButton("Next").gameObject.activeSelf);
+        Assert.True(menu[5][24].collider.enabled && menu[5][24].levelInfo.activeSelf);
+
+        // Its last level won again, the menu stays on it with its levels and the suns in view.
+        CSCompleteWorld.SetStart(OpenWorld.JUST_MOVE);
+        Menu.Load("MenuScene", false);
+        EngineHost.RunFor(1f);
+        menu = MainMenuManager.instance;
+        Assert.True(menu[5][24].collider.enabled && menu[4].mainSun.activeSelf && menu[5].mainSun.activeSelf);
     }
 }

@@ -329,7 +329,7 @@ public class ObjectTests : GameTest
 
         // A quarter turn, which is no tap, takes the fragment round to the construction's -x side,
         // its halo with it.
-        Build.Drag(new Vector3(130f, 50f, -20f), new Vector3(100f, 50f, 10f), new Vector3(100f, 50f, 10f));
+        Build.Drag(new Vector3(130f, 50f, -20f), new Vector3(100f, 50f, 10f));
         RenderTests.Near(new Vector3(80f, 30f, -20f), fragment.transform.position);
         Assert.Equal(270f, construction.transform.eulerAngles.y, 2);
         Assert.True(Build.HaloAt(fragment.transform.position));

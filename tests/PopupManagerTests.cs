@@ -4,7 +4,7 @@ using Xunit;
 public class PopupManagerTests : GameTest
 {
     [Fact]
-    public void StackStopsTheLowerPopupAndASceneLoadClosesAll()
+    public void StackStopsTheLowerPopupsAndASceneLoadClosesAll()
     {
         Build.Button(Build.Popup<FailPopup>(PopupTypes.FAIL), "OnOK");
         Build.Button(Build.Popup<LoadingWheelPopup>(PopupTypes.LOADING_WHEEL), "OnClose");
@@ -15,6 +15,8 @@ public class PopupManagerTests : GameTest
         Assert.Same(wheel, pm.currentPopup);
         Assert.Equal(new Vector3(0f, 440f, 0f), wheel.transform.position);
         Assert.False(fail.GetComponentInChildren<Collider>().enabled);
+        // A third popup stops both; closing it gives each its buttons back.
+        pm.HidePopup(pm.ShowPopup(PopupTypes.LOADING_WHEEL, false), false);
         Assert.True(wheel.GetComponentInChildren<Collider>().enabled);
 
         pm.HidePopup(wheel, true);

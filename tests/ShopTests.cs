@@ -39,12 +39,15 @@ public class ShopTests : GameTest
     [Fact]
     public void UnlockCancelledClosesTheWheelAndDoneUnlocks()
     {
+        BillingService.SetProducts(new Dictionary<string, string> { { "Unlock1", "$2.99" } });
+        Menu.Load("Start");
+        EngineHost.RunFor(1f);
         BuildShopPopups();
         Menu.Complete(0, 25);
         Menu.Complete(1, 25);
         PopupManager pm = PopupManager.instance;
         BuyPopup buy = (BuyPopup)pm.ShowPopup(PopupTypes.UNLOCK);
-        Assert.Equal("Unlock all worlds for ???", buy.buttonText.text);
+        Assert.Equal("Unlock all worlds for $2.99", buy.buttonText.text);
 
         // Unpaid, it fails.
         Build.Tap(buy, "OnDonate");

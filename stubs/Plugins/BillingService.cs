@@ -94,23 +94,23 @@ public static class BillingService
             UnityEngine.Object.DontDestroyOnLoad(go);
             _answerer = go.AddComponent<Answerer>();
         }
-        _answerer.pending.Add(answer);
+        _answerer.pending.Add(new KeyValuePair<int, Action>(Time.frameCount, answer));
     }
 
     /// <summary>
-    /// Gives the answers asked for before this frame's Update.
+    /// Gives the answers asked for in an earlier frame.
     /// </summary>
     private class Answerer : MonoBehaviour
     {
-        public List<Action> pending = new List<Action>();
+        public List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
 
         private void Update()
         {
-            Action[] answers = pending.ToArray();
-            pending.Clear();
-            foreach (Action answer in answers)
+            KeyValuePair<int, Action>[] answers = pending.FindAll(p => p.Key < Time.frameCount).ToArray();
+            pending.RemoveAll(p => p.Key < Time.frameCount);
+            foreach (KeyValuePair<int, Action> answer in answers)
             {
-                answer();
+                answer.Value();
             }
         }
     }
