@@ -29,6 +29,9 @@ public class AchievmentsPopup : PopupBase
         // Records that the handler is already gone, so CloseGUI does not remove it twice.
         _removed = true;
 
+        // The old tiles give way to the new set.
+        foreach (Transform tile in parent)
+            Destroy(tile.gameObject);
         Configure();
     }
 

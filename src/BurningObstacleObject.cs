@@ -52,9 +52,11 @@ public class BurningObstacleObject : BeamReciever {
     }
 
     public override void ReleaseBeam(BeamObject beam) {
-        // Stops every running burn, not just the one for this beam. Accumulated times stay in
-        // _elems and resume on the next hit.
+        // Stops every running burn, then starts again those of the fat beams still here. Accumulated
+        // times stay in _elems and resume on the next hit.
         StopAllCoroutines();
+        foreach (BeamObject other in _recievedBeams)
+            if (other.Intensity == BeamIntensity.FAT) StartCoroutine(Burst(other.currentRecieverHolder));
         // The burn sound keeps playing if the released beam still targets this obstacle.
         if(beam.targetObject != this) {
             SoundManager.StopSound(this, "Burn", true);

@@ -31,7 +31,7 @@ public class DoorObject : ButtonTarget {
 		} else {
 			_haloProxy.GlowDown();
 			animModel.playClip("open", AnimPlayMode.REVERSE);
-			SoundManager.StopSound(this, "DoorClose");
+			SoundManager.PlaySound(this, "DoorClose");
 		}
 		// Beams are traced again each frame while the door animates, and once more after it stops.
 		StartCoroutine(WhileOpening());

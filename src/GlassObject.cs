@@ -232,10 +232,10 @@ public class GlassObject : BeamReciever
 
     private void RemoveReflection(BeamObject beam)
     {
-        // The mask is restored and the shield switched off before the reflection is destroyed. A
-        // single release turns the shield off even if other beams still pass through.
+        // The mask is restored and the shield switched off before the reflection is destroyed. The
+        // shield stays up while another beam's reflection still passes through.
         beam.SwitchMaskToOrdinary();
-        if (type == GlassType.DARK_LENS || type == GlassType.ICE_LENS)
+        if ((type == GlassType.DARK_LENS || type == GlassType.ICE_LENS) && !_recievedBeams.Any(b => b != beam && b.reflection != null))
         {
             _shield.ActivateShield(false);
         }

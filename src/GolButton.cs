@@ -80,6 +80,7 @@ public class GolButton : CustomBehaviour
 			SoundManager.PlaySound("Button", false);
 		}
 		SwitchButtonOn(false);
+		_isInAction = false;
 	}
 
 	private void Update()

@@ -76,7 +76,7 @@ public class MainMenuLevelItem : InputListener
 					// and removed only from a filled one, so repeated calls never stack stars.
 					if(i < count && _tr.childCount == 0)
 					{
-						GameObject _star = (GameObject)Instantiate(starItemPrefab , _tr.position , _tr.localRotation);
+						GameObject _star = (GameObject)Instantiate(starItemPrefab , _tr.position , _tr.rotation);
 						_star.name = _tr.name + "_StarItem";
 						_star.transform.parent = _tr;
 					}

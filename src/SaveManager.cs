@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -78,6 +79,7 @@ public static class SaveManager {
 
         var lang = GetLanguage();
         var quality = GetQuality();
+        var qualitySaved = GetQualSaveState();
 
         // Purchase flags are copied by id so restoring does not depend on PurchaseManager state
         // after the wipe.
@@ -137,7 +139,8 @@ public static class SaveManager {
             AlreadySystemLanguageSet();
         }
 
-        SaveQuality(quality);
+        if (qualitySaved)
+            SaveQuality(quality);
         SaveSoundSettings(sound, SoundType.SOUNDS);
         SaveSoundSettings(music, SoundType.MUSIC);
 
@@ -250,16 +253,16 @@ public static class SaveManager {
 
     // return date like DateTime.Now
     public static void SetLastBonusDate(System.DateTime date){
-        // DateTime.ToString uses the current culture; GetLastBonusDate parses with the current
-        // culture too, so a culture change between runs can make the parse throw.
-        PlayerPrefs.SetString(bonusKey, date.ToString());
+        // Written and read in the invariant culture, so a culture change between runs reads the
+        // same date.
+        PlayerPrefs.SetString(bonusKey, date.ToString(CultureInfo.InvariantCulture));
     }
 
     public static System.DateTime GetLastBonusDate(){
         // On first read the current time is stored, so the first bonus interval starts now.
         if(!PlayerPrefs.HasKey(bonusKey))
-            PlayerPrefs.SetString(bonusKey, System.DateTime.Now.ToString());
-        return DateTime.Parse(PlayerPrefs.GetString(bonusKey));
+            PlayerPrefs.SetString(bonusKey, System.DateTime.Now.ToString(CultureInfo.InvariantCulture));
+        return DateTime.Parse(PlayerPrefs.GetString(bonusKey), CultureInfo.InvariantCulture);
     }
 
     // true - has welcome packet already, else not
@@ -277,8 +280,8 @@ public static class SaveManager {
     public static int GetPlayingDay(){
         // The first call fixes day 0 at the current time.
         if(!PlayerPrefs.HasKey(firstLaunchDate))
-            PlayerPrefs.SetString(firstLaunchDate, System.DateTime.Now.ToString());
-        System.DateTime firstDate = DateTime.Parse(PlayerPrefs.GetString(firstLaunchDate));
+            PlayerPrefs.SetString(firstLaunchDate, System.DateTime.Now.ToString(CultureInfo.InvariantCulture));
+        System.DateTime firstDate = DateTime.Parse(PlayerPrefs.GetString(firstLaunchDate), CultureInfo.InvariantCulture);
         return (System.DateTime.Now - firstDate).Days;
     }
 

@@ -24,7 +24,7 @@ public abstract class SingleScript<T> : CustomBehaviour where T : SingleScript<T
 	/// it is the primary one.
 	/// </summary>
 	protected bool InitialiseInstance() {
-		if (_instance == null) {
+		if (_instance == null || _instance == this) {
 			_instance = this as T;
             return true;
         }

@@ -10,6 +10,7 @@ public class SuperOptimizer : SingleScript<SuperOptimizer>
     private bool _needCombine;
     private List<GameObject> _levelObjects = new List<GameObject>();
     private List<CombinerPoolProxy> _combiners = new List<CombinerPoolProxy>();
+    private List<Mesh> _bakedMeshes = new List<Mesh>();
     private Dictionary<Material, List<CombineInstance>> _combineInstances = new Dictionary<Material, List<CombineInstance>>();
     private ObjectPool<CombinerPoolProxy> _pool = new ObjectPool<CombinerPoolProxy>();
 
@@ -42,14 +43,15 @@ public class SuperOptimizer : SingleScript<SuperOptimizer>
     }
 
     /// <summary>
-    /// Rebuilds everything from scratch: the previous combiners go back to the pool, and every
-    /// registered object is regrouped.
+    /// Rebuilds everything from scratch: the previous combiners go back to the pool with their
+    /// merged meshes destroyed, and every registered object is regrouped.
     /// </summary>
     public void CombineMeshes()
     {
         //удаляем старьё
         for (int i = 0, iLen = _combiners.Count; i < iLen; i++)
         {
+            Destroy(_combiners[i].Filter.sharedMesh);
             _pool.Return(_combiners[i]);
         }
 
@@ -88,6 +90,7 @@ public class SuperOptimizer : SingleScript<SuperOptimizer>
                 combine.transform = _levelObjects[i].transform.worldToLocalMatrix;
                 combine.transform = combine.transform.inverse;
                 combine.mesh = new Mesh();
+                _bakedMeshes.Add(combine.mesh);
 
                 if (skRenderer != null)
                 {
@@ -143,6 +146,11 @@ public class SuperOptimizer : SingleScript<SuperOptimizer>
                 _combiners.Add(classCombiner);
             }
         }
+
+        // The baked copies are merged in by now.
+        foreach (var mesh in _bakedMeshes)
+            Destroy(mesh);
+        _bakedMeshes.Clear();
     }
 
     /// <summary>

@@ -15,7 +15,7 @@ public static class SysCommon {
     /// </summary>
     public static bool IsPackageAppPresent(string package) {
         var sfservice = false;
-        // Only the UnityPlayer class is disposed; the Java objects fetched in the loop are not.
+        // Every Java object fetched here is disposed once read.
         using (var up = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             var ca = up.GetStatic<AndroidJavaObject>("currentActivity");
             var packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
@@ -25,12 +25,16 @@ public static class SysCommon {
             for (int i = 0; i < num; i++) {
                 AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get", i);
                 string packageNew = appInfo.Get<string>("packageName");
+                appInfo.Dispose();
                 // Exact ordinal-style match on the package name; the loop stops at the first hit.
                 if (packageNew.CompareTo(package) == 0) {
                     sfservice = true;
                     break;
                 }
             }
+            appList.Dispose();
+            packageManager.Dispose();
+            ca.Dispose();
         }
 
         return sfservice;

@@ -133,7 +133,8 @@ public class AchievementTests : GameTest
         Assert.Equal((1, 1), (GooglePlayManager.Instance.achievementsUIShown, GooglePlayManager.Instance.leaderBoardsUIShown));
 
         ach.AchievementDone("AchGameCompleted");
-        Assert.Equal("Achievements: 1/17", list.titleText.text);
+        EngineHost.Frame();
+        Assert.Equal(("Achievements: 1/17", 17), (list.titleText.text, list.parent.childCount));
         Assert.Equal(1, GooglePlayManager.Instance.reportedSteps["AchGameCompleted"]);
     }
 

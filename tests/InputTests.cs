@@ -51,6 +51,22 @@ public class InputTests : GameTest
     }
 
     [Fact]
+    public void AButtonSendsItsHelperOnlyWhenHeldPastItsReactionTime()
+    {
+        GolButton button = Build.Button(new GameObject("target").transform, "");
+        button.reactionTime = 0.5f;
+        button.helperMethod = "OnHeld";
+        int actions = 0;
+        button.OnAction_Event += () => actions++;
+        Build.Tap(button);
+        EngineHost.RunFor(1f);
+        Assert.Equal(0, actions);
+        button.OnTouchDown();
+        EngineHost.RunFor(1f);
+        Assert.Equal(1, actions);
+    }
+
+    [Fact]
     public void TheBackKeyOpensExitOnTheMainMenuAndIsThePopupsOrTheMenusBack()
     {
         CreditsPopup credits = Build.Popup<CreditsPopup>(PopupTypes.CREDITS);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -88,6 +89,12 @@ public class ProfileTests : GameTest
     [Fact]
     public void BonusComesOnANewDayAndPlayingDaysCountFromTheFirstCall()
     {
+        // Dates saved under one culture are read under another.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        Assert.False(BonusManager.CheckBonus());
+        Assert.Equal(0, SaveManager.GetPlayingDay());
+        CultureInfo.CurrentCulture = new CultureInfo("en-US");
         Assert.False(BonusManager.CheckBonus());
         BonusManager.SetLastBonusDate(DateTime.Now.AddDays(-1));
         Assert.True(BonusManager.CheckBonus());
@@ -95,8 +102,9 @@ public class ProfileTests : GameTest
         Assert.False(BonusManager.CheckBonus());
 
         Assert.Equal(0, SaveManager.GetPlayingDay());
-        PlayerPrefs.SetString("_firstLaunchDate", DateTime.Now.AddDays(-3).ToString());
+        PlayerPrefs.SetString("_firstLaunchDate", DateTime.Now.AddDays(-3).ToString(CultureInfo.InvariantCulture));
         Assert.Equal(3, SaveManager.GetPlayingDay());
+        CultureInfo.CurrentCulture = culture;
     }
 
     [Fact]

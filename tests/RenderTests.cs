@@ -197,10 +197,12 @@ public class RenderTests : GameTest
         EngineHost.Frame();
         Assert.False(a.activeSelf || b.activeSelf);
         Assert.Equal(2, optimizer.GetComponentsInChildren<CombinerPoolProxy>().Length);
+        Mesh merged = optimizer.GetComponentInChildren<CombinerPoolProxy>().Filter.sharedMesh;
 
         proxy.RemoveFromBatcher();
         EngineHost.Frame();
         Assert.True(a.activeSelf && b.activeSelf);
+        Assert.True(merged == null);
         Assert.False(optimizer.containsItem(a));
         Assert.Empty(optimizer.GetComponentsInChildren<CombinerPoolProxy>());
 
