@@ -71,7 +71,7 @@ public class ConstructionObject : BeamReciever, IGestalt {
         StopSound();
     }
 
-    private void HalosUpdate(iPhoneTouch tyc) {
+    private void HalosUpdate(iPhoneTouch t) {
         // Halos follow the children only while the player is rotating this construction.
         if (_controlProxy.isControlActive) {
             for (int i = 0; i < _artifHalos.Length; i++) {
@@ -83,10 +83,10 @@ public class ConstructionObject : BeamReciever, IGestalt {
         }
     }
 
-    private void SelectHandler(ControlType pohuy) {
+    private void SelectHandler(ControlType controlType) {
     }
 
-    private void DeselectHandler(ControlType pohuy) {
+    private void DeselectHandler(ControlType controlType) {
     }
 
     // Управление анимациями

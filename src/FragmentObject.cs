@@ -54,7 +54,7 @@ public class FragmentObject : BeamReciever
 
         if (_controlProxy.controlCaps == ControlType.STATIC)
         {
-            _controlProxy.TouchEndedOnActivated_Event += new System.Action(Quake);
+            _controlProxy.TouchEndedOnActivated_Event += Quake;
         }
     }
 
@@ -136,8 +136,8 @@ public class FragmentObject : BeamReciever
         // Both directions pass through the same TransformDirection, so the angle between them is
         // compared in one frame.
         var origin = transform.TransformDirection(_mirrorCollider.transform.forward);
-        var colldier = transform.TransformDirection(hitInfo.normal);
-        return MathExt.CompareVectorsAngle(colldier, origin, ANGLE_ACCURACY_DEG);
+        var normal = transform.TransformDirection(hitInfo.normal);
+        return MathExt.CompareVectorsAngle(normal, origin, ANGLE_ACCURACY_DEG);
     }
 
     #region Behaviors

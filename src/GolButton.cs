@@ -49,10 +49,10 @@ public class GolButton : CustomBehaviour
 		Transform[] allChildren = this.transform.GetAllChildren();
 		buttonOff = allChildren.First((Transform x) => x.name == "button_body").gameObject;
 		buttonOn = allChildren.First((Transform x) => x.name == "button_body_ON").gameObject;
-		Transform transform = this.transform.FindChild("button_selector");
-		if (transform != null)
+		Transform selectorTransform = this.transform.FindChild("button_selector");
+		if (selectorTransform != null)
 		{
-			selector = transform.gameObject;
+			selector = selectorTransform.gameObject;
 			selector.SetActive(false);
 		}
 	}

@@ -132,13 +132,13 @@ public class SplineRenderNode : RenderNode
             // segment's slope.
             Vector3 sideDirection = Vector3.Cross(direction, Vector3.up).normalized;
             //previous be-spline seg
-            bool firstSegVert = p > 0;
+            bool hasPrevSeg = p > 0;
             Vector3 pros = Vector3.zero;
             Vector3 pros2 = Vector3.zero;
             Vector3 prosv = Vector3.zero;
             Vector3 prosvSidev = Vector3.zero;
 
-            if (firstSegVert)
+            if (hasPrevSeg)
             {
                 pros = _shape[p - 1];
                 pros2 = _shape[p];
@@ -147,13 +147,13 @@ public class SplineRenderNode : RenderNode
             }
 
             //next be-spline seg
-            bool lastSegVert = p < _shapeLen - 2;
+            bool hasNextSeg = p < _shapeLen - 2;
             Vector3 next = Vector3.zero;
             Vector3 next2 = Vector3.zero;
             Vector3 nextv = Vector3.zero;
             Vector3 nextvSidev = Vector3.zero;
 
-            if (lastSegVert)
+            if (hasNextSeg)
             {
                 next = _shape[p + 1];
                 next2 = _shape[p + 2];
@@ -170,7 +170,7 @@ public class SplineRenderNode : RenderNode
             Vector3 r2 = Vector3.zero;
 
             // left
-            if (firstSegVert)
+            if (hasPrevSeg)
             {
                 // The joint is shifted only when the two segments turn by less than 90 degrees.
                 // Sharper turns keep the plain square ends.
@@ -207,7 +207,7 @@ public class SplineRenderNode : RenderNode
             }
 
             // right
-            if (lastSegVert)
+            if (hasNextSeg)
             {
                 float dot = Vector3.Dot(direction, nextv);
                 if (dot > 0)

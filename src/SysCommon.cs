@@ -14,21 +14,21 @@ public static class SysCommon {
     /// Android only: goes through the current activity's PackageManager to list installed packages.
     /// </summary>
     public static bool IsPackageAppPresent(string package) {
-        var sfservice = false;
+        var isPresent = false;
         // Every Java object fetched here is disposed once read.
         using (var up = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
             var ca = up.GetStatic<AndroidJavaObject>("currentActivity");
             var packageManager = ca.Call<AndroidJavaObject>("getPackageManager");
             var appList = packageManager.Call<AndroidJavaObject>
                     ("getInstalledPackages", 0);
-            int num = appList.Call<int>("size");
-            for (int i = 0; i < num; i++) {
+            int packageCount = appList.Call<int>("size");
+            for (int i = 0; i < packageCount; i++) {
                 AndroidJavaObject appInfo = appList.Call<AndroidJavaObject>("get", i);
                 string packageNew = appInfo.Get<string>("packageName");
                 appInfo.Dispose();
                 // Exact ordinal-style match on the package name; the loop stops at the first hit.
                 if (packageNew.CompareTo(package) == 0) {
-                    sfservice = true;
+                    isPresent = true;
                     break;
                 }
             }
@@ -37,6 +37,6 @@ public static class SysCommon {
             ca.Dispose();
         }
 
-        return sfservice;
+        return isPresent;
     }
 }
