@@ -225,13 +225,11 @@ public class CrystalObject : BeamReciever {
 	 */
 	
 	public bool IsTrueMirrorSurface(Collider surface) {
-		var isCorrect = surface.name == activationCollider.name;
-		return isCorrect;
+		return surface.name == activationCollider.name;
 	}
 	
 	private void StartBeamAsMirror(BeamObject beam) {
-		var isIt = IsTrueMirrorSurface(beam.currentHitInfo.collider);
-		if(isIt) {
+		if(IsTrueMirrorSurface(beam.currentHitInfo.collider)) {
 			// A reflection is added only before activation and when enough beams reach it.
 			if(_objectState != LevelObjectState.ACTIVATED && isBeamAmountSatisfactory) {
 				AddMirrorReflection(beam);
@@ -240,8 +238,7 @@ public class CrystalObject : BeamReciever {
     }
 	
 	private void ProcessBeamAsMirror(BeamObject beam) {
-		var isIt = IsTrueMirrorSurface(beam.currentHitInfo.collider);
-		if(isIt) {
+		if(IsTrueMirrorSurface(beam.currentHitInfo.collider)) {
 			if(beam.reflection != null) {
 				UpdateMirrorReflection(beam);
 			} else if(isBeamAmountSatisfactory) {
@@ -366,8 +363,7 @@ public class CrystalObject : BeamReciever {
 	 */
 
 	private bool IsTrueRefractorSurface(Collider surface, Vector3 normal) {
-		var isCorrect = surface.name == activationCollider.name;
-		return isCorrect;
+		return surface.name == activationCollider.name;
 	}
 	
 	private void StartBeamAsRefractor(BeamObject beam) {

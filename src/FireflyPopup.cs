@@ -36,10 +36,9 @@ public class FireflyPopup : PopupBase
 		{
 			lvl_name = Application.loadedLevelName;
 		}
-		string eventKey = "Go to Shop";
 		Dictionary<string, string> analyticsArgs = new Dictionary<string, string>();
 		analyticsArgs.Add("PLACE:", lvl_name);
-		AnalyticsManager.LogEventWithArgs(eventKey, analyticsArgs, false);
+		AnalyticsManager.LogEventWithArgs("Go to Shop", analyticsArgs, false);
 	}
 
 	protected override void CloseGUI()

@@ -104,7 +104,7 @@ public class GlassObject : BeamReciever
 
         if (_controlProxy.controlCaps == ControlType.STATIC)
         {
-            _controlProxy.TouchEndedOnActivated_Event += new System.Action(Quake);
+            _controlProxy.TouchEndedOnActivated_Event += Quake;
         }
     }
 
@@ -203,21 +203,21 @@ public class GlassObject : BeamReciever
         // colour and makes the beam FAT, and the ice and dark lenses replace the beam with an ICE
         // or DARK type.
         if (type == GlassType.COLORED_GLASS)
-            beam.SetRelations(BeamObject.CreateBeam(beam.Intensity, Colour, (IControlable) this));
+            beam.SetRelations(BeamObject.CreateBeam(beam.Intensity, Colour, this));
         else if (type == GlassType.LENS)
         {
-            beam.SetRelations(BeamObject.CreateBeam(BeamIntensity.FAT, beam.Colour, (IControlable)this));
+            beam.SetRelations(BeamObject.CreateBeam(BeamIntensity.FAT, beam.Colour, this));
             SoundManager.PlaySound(SingleScript<Player>.instance, "FatRay", true);
         }
         else if (type == GlassType.ICE_LENS)
         {
             _shield.ActivateShield(true);
-            beam.SetRelations(BeamObject.CreateBeam(BeamType.ICE, (IControlable)this));
+            beam.SetRelations(BeamObject.CreateBeam(BeamType.ICE, this));
 		}
 		else if (type == GlassType.DARK_LENS)
 		{
 			_shield.ActivateShield(true);
-			beam.SetRelations(BeamObject.CreateBeam(BeamType.DARK, (IControlable)this));
+			beam.SetRelations(BeamObject.CreateBeam(BeamType.DARK, this));
 		}
 
         UpdateReflection(beam, outlet);

@@ -45,10 +45,9 @@ public class LanguagePopup : PopupBase
 	{
 		if (this._cashedLang != LocaleManager.CurLang)
 		{
-			string eventKey = "Change language";
 			Dictionary<string, string> analyticsArgs = new Dictionary<string, string>();
 			analyticsArgs.Add("SET_TO:", LocaleManager.CurLang);
-			AnalyticsManager.LogEventWithArgs(eventKey, analyticsArgs, false);
+			AnalyticsManager.LogEventWithArgs("Change language", analyticsArgs, false);
 		}
 	}
 

@@ -46,10 +46,9 @@ public class MainMenuPopup : PopupBase
 		if (Application.loadedLevelName != "CSOpening")
 		{
 			SingleScript<CameraController>.instance.ZoomToCurrent();
-			string eventKey = "Go to level select menu";
 			Dictionary<string, string> analyticsArgs = new Dictionary<string, string>();
 			analyticsArgs.Add("TREE_NAME: ", (SingleScript<MainMenuManager>.instance.currentWorldNum + 1).ToString());
-			AnalyticsManager.LogEventWithArgs(eventKey, analyticsArgs, false);
+			AnalyticsManager.LogEventWithArgs("Go to level select menu", analyticsArgs, false);
 		}
 		else if (!SingleScript<CSOpenCutscene>.instance.isFinished)
 		{
