@@ -122,7 +122,7 @@ public class BudObject : BeamReciever
         {
             SoundManager.PlaySound(this, "BudOpen");
         }
-        else if (objectState > 0)
+        else if (objectState > LevelObjectState.INACTIVE)
         {
             SoundManager.PlaySound(this, "BudBzz", true);
         }
@@ -134,7 +134,7 @@ public class BudObject : BeamReciever
         {
             SoundManager.StopSound(this, "BudOpen", true);
         }
-        else if (objectState > 0)
+        else if (objectState > LevelObjectState.INACTIVE)
         {
             SoundManager.StopSound(this, "BudBzz", true);
         }
@@ -164,9 +164,8 @@ public class BudObject : BeamReciever
             SingleScript<InputManager>.instance.SetEnable(false);
             SingleScript<GameGUI>.instance.gameObject.SetActive(false);
             SingleScript<LevelDummyHolder>.instance.skipHelper.SetActive(true);
-			// Level value 24 counts as the world's last level, so the world achievement is awarded
-			// for that world key.
-			if(PlayerProfile.currentLevel.Value == 24)
+			// The world's last level awards the world achievement for that world key.
+			if(PlayerProfile.currentLevel.Value == GameConstants.LEVELS_COUNT_ON_WORLD - 1)
 				SingleScript<AchManager>.instance.AchievementDone("AchWorldCompleted" + PlayerProfile.currentLevel.Key);
             
             WaveSplash();

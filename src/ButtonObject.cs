@@ -97,7 +97,7 @@ public class ButtonObject : BeamReciever
         {
             // Targets are switched off only when the last beam leaves and the button had
             // activated.
-            if (_recievedBeams.Count == 0 && _objectState > 0)
+            if (_recievedBeams.Count == 0 && _objectState > LevelObjectState.INACTIVE)
             {
                 SoundManager.StopSound(this, isDark ? "DarkButtonRay" : "ButtonRay", true);
                 DeactivateTargets();

@@ -31,9 +31,8 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld> {
             ResourcesManager.instance.SetCSLightmap(PlayerProfile.currentLevel.Key);
             CameraController.instance.SetSkyFade(1.0f);
             CameraController.instance.SetStuffFade(0.8f);
-            // Worlds with index 5 and above get the game-complete popup instead of the
-            // world-complete one.
-            if(PlayerProfile.currentLevel.Key < 5 )
+            // The last world gets the game-complete popup instead of the world-complete one.
+            if(PlayerProfile.currentLevel.Key < PlayerProfile.WORLD_COUNT - 1 )
             StartCoroutine(BornThenPopUp(PopupTypes.COMPLETE));
             else
             StartCoroutine(BornThenPopUp(PopupTypes.COMPLETE_GAME));
@@ -144,8 +143,8 @@ public class CSCompleteWorld : SingleScript<CSCompleteWorld> {
             yield return null;
         }
         Destroy(_sunBorn);
-        // Six worlds are assumed here; each main sun is shown only for a full world.
-        for (int i = 0; i < 6; i++) { 
+        // Each main sun is shown only for a full world.
+        for (int i = 0; i < PlayerProfile.WORLD_COUNT; i++) { 
             MainMenuManager.instance[i].mainSun.SetActive(PlayerProfile.IsWorldFull(i));
         }
         yield return new WaitForSeconds(1.0f);

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 
 /// <summary>
@@ -42,22 +41,22 @@ public class HoarderObject : BeamReciever
     protected override void PostConstructObject()
     {
         // Shoot runs on every touch end; Quake is added as well only for STATIC control.
-        _controlProxy.TouchEndedOnActivated_Event += new Action(Shoot);
+        _controlProxy.TouchEndedOnActivated_Event += Shoot;
         if (_controlProxy.controlCaps == ControlType.STATIC)
-            _controlProxy.TouchEndedOnActivated_Event += new Action(Quake);
+            _controlProxy.TouchEndedOnActivated_Event += Quake;
 
-        _controlProxy.DeactivateControl_Event -= new Action<ControlType>(DeactivateControlHandler);
+        _controlProxy.DeactivateControl_Event -= DeactivateControlHandler;
         // Batching is restored when control ends, but only if the model is not animating;
         // OnStopAnimation covers the case where it is.
-        _controlProxy.DeactivateControl_Event += new Action<ControlType>((t) =>
+        _controlProxy.DeactivateControl_Event += (t) =>
             {
                 if (useBatching && !animModel.isPlaying)
                 {
                     _renderProxy.PushToBatcher();
                 }
-            });
+            };
         
-        SingleScript<LevelDummyHolder>.instance.NewBeam_Event += new Action(Recast);
+        SingleScript<LevelDummyHolder>.instance.NewBeam_Event += Recast;
 
         // The charge clip's speed is scaled by its length divided by a duration, so the clip spans
         // that duration; this requires an Animation component with a "charge" clip.
@@ -87,7 +86,7 @@ public class HoarderObject : BeamReciever
         {
             if (_currentState == HoarderState.CHARGING)
             {
-                if (_currentChargeLevel < 3f && _recievedBeams.Count > 0)
+                if (_currentChargeLevel < MAX_CHARGE_LEVEL && _recievedBeams.Count > 0)
                 {
 					// Gains 3 units per second while beams are received, so a full charge of 3
 					// takes CHARGING_TIME, which is 1 second.
@@ -118,7 +117,7 @@ public class HoarderObject : BeamReciever
                     // Without input a partial charge leaks at 1 per second, so a charge of 3 would
                     // drain over about DISCHARGING_TIME, 3 seconds. A full charge of 3 or more
                     // never leaks.
-                    if (_currentChargeLevel < 3f && _currentChargeLevel > 0f)
+                    if (_currentChargeLevel < MAX_CHARGE_LEVEL && _currentChargeLevel > 0f)
                     {
                        _currentChargeLevel -= 1f * Time.deltaTime;
                         if (!_isDischargingPlaying)
@@ -146,7 +145,7 @@ public class HoarderObject : BeamReciever
                     // tracking the nozzle.
                     UpdateReflection();
 
-                    if (_currentChargeLevel < 3f)
+                    if (_currentChargeLevel < MAX_CHARGE_LEVEL)
                     {
                         _currentChargeLevel += MAX_CHARGE_LEVEL / CHARGING_TIME * Time.deltaTime;
 
@@ -234,7 +233,7 @@ public class HoarderObject : BeamReciever
             if (_currentState != HoarderState.SHINING)
             {
                 SetBeamParams(beam);
-                if (_currentChargeLevel < 3f)
+                if (_currentChargeLevel < MAX_CHARGE_LEVEL)
                 {
                     _currentState = HoarderState.CHARGING;
                 }
@@ -252,7 +251,7 @@ public class HoarderObject : BeamReciever
 
             if (_currentState != HoarderState.SHINING)
             {
-                if (_currentChargeLevel < 3f)
+                if (_currentChargeLevel < MAX_CHARGE_LEVEL)
                 {
                     _currentState = HoarderState.CHARGING;
                 }
@@ -291,7 +290,7 @@ public class HoarderObject : BeamReciever
         }
         // Called when an animation stops; a full charge plays the ready effect and sound at that
         // point.
-        if (_currentChargeLevel >= 3f)
+        if (_currentChargeLevel >= MAX_CHARGE_LEVEL)
         {
             particleSystem.Play();
             SoundManager.PlaySound(this, "FullCharge", false);
@@ -300,7 +299,7 @@ public class HoarderObject : BeamReciever
 
     public void Quake()
     {
-        if (_currentState != HoarderState.SHINING && _currentChargeLevel <= 3f)
+        if (_currentState != HoarderState.SHINING && _currentChargeLevel <= MAX_CHARGE_LEVEL)
         {
             if (useBatching)
             {
@@ -321,7 +320,7 @@ public class HoarderObject : BeamReciever
     public void Shoot()
     {
         // Firing needs a full charge and is ignored while already shining.
-        if (_currentChargeLevel >= 3f && _currentState != HoarderState.SHINING)
+        if (_currentChargeLevel >= MAX_CHARGE_LEVEL && _currentState != HoarderState.SHINING)
         {
             particleSystem.Stop();
             _currentState = HoarderState.SHINING;

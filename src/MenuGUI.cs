@@ -75,8 +75,8 @@ public class MenuGUI : SingleScript<MenuGUI>
 		
         backButton.SetActive(true);
 
-        // 5 is the last world index in the six-world layout, so Next is hidden on the last world.
-        if (SingleScript<MainMenuManager>.instance.currentWorldNum < 5 && SingleScript<CameraController>.instance.isWorldView)
+        // Next is hidden on the last world.
+        if (SingleScript<MainMenuManager>.instance.currentWorldNum < GameConstants.WORLDS_COUNT - 1 && SingleScript<CameraController>.instance.isWorldView)
             nextButton.SetActive(true);
         if (SingleScript<MainMenuManager>.instance.currentWorldNum > 0 && SingleScript<CameraController>.instance.isWorldView)
             prevButton.SetActive(true);

@@ -71,8 +71,8 @@ public static class SaveManager {
         // indexable that far.
         var worlds = new bool[PlayerProfile.WORLD_COUNT][];
         for (int iW = 0; iW < PlayerProfile.WORLD_COUNT; iW++) {
-            worlds[iW] = new bool[25];
-            for (int iL = 0; iL < 25; iL++) {
+            worlds[iW] = new bool[GameConstants.LEVELS_COUNT_ON_WORLD];
+            for (int iL = 0; iL < GameConstants.LEVELS_COUNT_ON_WORLD; iL++) {
                 worlds[iW][iL] = PlayerProfile.instance[iW][iL].flyHarvested;                
             }            
         }
@@ -99,7 +99,7 @@ public static class SaveManager {
         // Flies already harvested are re-applied so they cannot be collected again after the
         // reset.
         for (int iW = 0; iW < PlayerProfile.WORLD_COUNT; iW++) {
-            for (int iL = 0; iL < 25; iL++) {
+            for (int iL = 0; iL < GameConstants.LEVELS_COUNT_ON_WORLD; iL++) {
                 if (worlds[iW][iL]) {
                     PlayerProfile.HarvestFly(iW, iL);
                 }
